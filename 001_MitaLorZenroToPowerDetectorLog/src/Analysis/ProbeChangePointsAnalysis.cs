@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using NodaTime;
+using MitaLor.ZenroTo.Infrastructure.Data;
+using System.Diagnostics;
+using VALRADOR.Data.PowerDetector;
+
+namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
+{
+    /// <summary>
+    /// Finds sample indexes where the probe name changes and the new name stays unchanged for at
+    /// least two seconds; results arrive asynchronously through ResultsChanged.
+    /// </summary>
+    public class ProbeChangePointsAnalysis : IProbeChangePointsAnalysis
+    {
+        private List<int> results;
+        public List<int> Results
+        {
+            get { return results; }
+            set { results = value; ResultsChanged(this, EventArgs.Empty); }
+        }
+
+        public event EventHandler ResultsChanged = delegate { };
+
+        public void AnalyzeData(List<Sample> data)
+        {
+            // Clearing first raises ResultsChanged with null, so listeners can drop stale results
+            // before the new ones arrive.
+            Results = null;
+            AnalyzeAsync(data);
+        }
+
+        /// <summary>
+        /// async void so AnalyzeData returns at once; an exception thrown here is not observed by
+        /// the caller.
+        /// </summary>
+        private async void AnalyzeAsync(List<Sample> data)
+        {
+            Results = await PerformAnalysisAsync(data);
+        }
+
+        /// <summary>
+        /// TaskEx comes from Microsoft.Bcl.Async, since Task.Run is not available on .NET Framework
+        /// 4.0.
+        /// </summary>
+        private async Task<List<int>> PerformAnalysisAsync(List<Sample> data)
+        {
+            return await TaskEx.Run(() =>
+                {
+                    Stopwatch watch = new Stopwatch();
+                    watch.Start();
+
+                    List<int> result = RunProbeChangeAnalysis(data);
+
+                    watch.Stop();
+
+                    return result;
+                });
+        }
+
+        /// <summary>
+        /// Returns null rather than an empty list when no change is found, so callers must check
+        /// for null.
+        /// </summary>
+        private static List<int> RunProbeChangeAnalysis(List<Sample> data)
+        {
+            // An integer list to record the indexes at which changes have occurred.
+            var changeIndexes = new List<int>();
+
+            var first = false;
+            var currentValue = string.Empty;
+            var index = -1;
+            var time = Instant.MinValue;
+
+            // Run the analysis
+            for (int i = 0; i < data.Count; i++)
+            {
+                // Samples with no probe name or named "unknown" in any case are skipped, so they
+                // neither start nor confirm a change.
+                if (data[i].ProbeName != null && !string.IsNullOrEmpty(data[i].ProbeName) && data[i].ProbeName.ToLower() != "unknown")
+                {
+                        var value = data[i].ProbeName;
+
+                        if (!first)
+                        {
+                            first = true;
+                            currentValue = value;
+                        }
+                        else if (value != currentValue)
+                        {
+                            // The first differing sample is a candidate; it is recorded only once
+                            // a later differing sample is at least two seconds after it, e.g.
+                            // candidate at 10.0 s, differing sample at 12.0 s records it.
+                            if (index == -1)
+                            {
+                                index = i;
+                                time = data[i].UtcTimeStamp;
+                            }
+                            else
+                            {
+                                // A return to the current name does not clear the candidate, so a
+                                // brief change and a later real one may be reported at the earlier
+                                // index.
+                                if (data[i].UtcTimeStamp - time >= Duration.FromSeconds(2))
+                                {
+                                    currentValue = value;
+                                    changeIndexes.Add(index);
+                                    index = -1;
+                                }
+                            }
+                        }
+                }
+            }
+
+            return changeIndexes.Count == 0 ? null : changeIndexes;
+        }
+
+    }
+
+    public class PulseStartStopIndexes
+    {
+        public PulseStartStopIndexes()
+        {
+            Start = -1;
+            Stop = -1;
+        }
+
+        public int Start { get; set; }
+        public int Stop { get; set; }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Collections.Generic;
+
+namespace VALRADOR.IO {
+    /// <summary>
+    /// Appends timestamped messages to a text file from a background thread, reopening the file for
+    /// each batch.
+    /// </summary>
+    public class TextLogger : ILogger {
+        private Queue<string> messages;
+        private bool running;
+        private AutoResetEvent mut;
+        private string fileName;
+
+        public bool Disposed {
+            get {
+                return !running;
+            }
+        }
+
+        public TextLogger(string fileName) {
+            this.messages = new Queue<string>();
+            this.mut = new AutoResetEvent(false);
+            this.running = true;
+            this.fileName = fileName;
+            // Overwrites any existing file, so each new logger starts the log afresh.
+            using (var sw = new StreamWriter(fileName, false)) {
+                sw.WriteLine("Starting log.");
+            }
+            new Thread(new ThreadStart(this.runLoggerThread)).Start();
+        }
+
+        public void LogMessage(string msg) {
+            if (Disposed)
+                return;
+            lock (this.messages) {
+                messages.Enqueue(msg);
+                mut.Set();
+            }
+        }
+
+        private void runLoggerThread() {
+            DateTime last = DateTime.MinValue;
+            while (running) {
+                mut.WaitOne();
+                DateTime date;
+                StreamWriter writer;
+
+                lock (this.messages) {
+                    if (messages.Count > 0) {
+                        try {
+                            // Opening the file for each batch only while writing leaves it closed
+                            // between batches.
+                            using (var writer2 = new StreamWriter(fileName, true)) {
+                                writer = writer2;
+                                while (this.messages.Count > 0) {
+                                    // Writes a date line before the first message and whenever the
+                                    // day changes, e.g. a batch written just after midnight starts
+                                    // with the new date.
+                                    if ((date = DateTime.Now.Date) != last) {
+                                        writer.WriteLine(date.ToShortDateString());
+                                        last = date;
+                                    }
+                                    writer.WriteLine(DateTime.Now.ToLongTimeString().PadRight(15) + this.messages.Dequeue());
+                                }
+                            }
+                        }
+                        catch (Exception) { }
+                    }
+                }
+            }
+
+            // Messages still queued when Dispose stops the loop are discarded and never written.
+            this.messages.Clear();
+            this.messages = null;
+            this.mut.Close();
+            this.mut = null;
+        }
+
+        public void Dispose() {
+            if (this.running) {
+                this.running = false;
+                this.mut.Set();
+            }
+        }
+
+    }
+}

@@ -1,0 +1,3 @@
+namespace VALRADOR.Data.IO
+{
+}

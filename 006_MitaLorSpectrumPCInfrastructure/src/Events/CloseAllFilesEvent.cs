@@ -1,0 +1,11 @@
+using Microsoft.Practices.Prism.Events;
+namespace MitaLor.SpectrumPC.Infrastructure.Events
+{
+    /// <summary>
+    /// Carries no meaningful payload.
+    /// </summary>
+    public class CloseAllFilesEvent : CompositePresentationEvent<object>
+    {
+
+    }
+}
