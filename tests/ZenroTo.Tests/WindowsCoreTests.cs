@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using VALRADOR.Windows;
+using Xunit;
+
+namespace ZenroTo.Tests {
+    public class WindowsCoreTests {
+        [Fact]
+        public void DisposableBufferPoolHandsOutWaitsAndTakesBack() {
+            var pool = new DisposableBufferPool(2, 16);
+            PooledDispoableBuffer a = pool.GetBuffer();
+            PooledDispoableBuffer b = pool.GetBuffer();
+            Assert.NotSame(a, b);
+            Assert.Equal(16, a.Size);
+            Task<PooledDispoableBuffer> waiting = Task.Run(() => pool.GetBuffer());
+            Assert.False(waiting.Wait(200));
+            a.Release();
+            Assert.True(waiting.Wait(2000));
+            Assert.Same(a, waiting.Result);
+            pool.Dispose();
+        }
+
+        [Fact]
+        public void ThreadPoolRunsEveryQueuedItem() {
+            var pool = new ThreadPool<int>(3, "test", ex => { });
+            var done = new List<int>();
+            var all = new CountdownEvent(20);
+            for (int i = 0; i < 20; i++) {
+                pool.EnqueueWorkItem(n => { lock (done) done.Add(n); all.Signal(); }, i);
+            }
+            Assert.True(all.Wait(5000));
+            done.Sort();
+            Assert.Equal(Enumerable(20), done);
+            pool.Dispose();
+        }
+
+        [Fact]
+        public void SemaphoreDownBlocksUntilUp() {
+            var sem = new VALRADOR.Windows.Semaphore(0);
+            Task<bool> down = Task.Run(() => sem.Down());
+            Assert.False(down.Wait(200));
+            sem.Up();
+            Assert.True(down.Wait(2000));
+            Assert.True(down.Result);
+            sem.Dispose();
+        }
+
+        [Fact]
+        public void ULongRangeIntersectsAndUnites() {
+            var a = new ULongRange(5, 10);
+            var overlapping = new ULongRange(8, 20);
+            var adjacent = new ULongRange(11, 15);
+            var apart = new ULongRange(13, 15);
+            ULongRange both = a.Intersection(overlapping);
+            Assert.Equal(8UL, both.Min);
+            Assert.Equal(10UL, both.Max);
+            Assert.False(a.Intersects(adjacent));
+            Assert.Null(a.Intersection(apart));
+            Assert.True(a.CanUnion(adjacent));
+            Assert.Equal(15UL, a.Union(adjacent).Max);
+            Assert.False(a.CanUnion(apart));
+            Assert.Null(a.Union(apart));
+            Assert.Equal(5UL, new ULongRange(11, 15).Union(a).Min);
+        }
+
+        private static List<int> Enumerable(int count) {
+            var list = new List<int>();
+            for (int i = 0; i < count; i++) list.Add(i);
+            return list;
+        }
+    }
+}
