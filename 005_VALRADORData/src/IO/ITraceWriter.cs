@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+
 namespace VALRADOR.Data.IO
 {
     #region Delegates
@@ -8,4 +11,19 @@ namespace VALRADOR.Data.IO
     public delegate void TraceBinaryDataStreamHandler(object o, TraceDataStreamEventArgs args);
 
     #endregion //Delegates
+
+    /// <summary>
+    /// Writes one Trace, fixed when the writer is created, to a stream.
+    /// </summary>
+    public interface ITraceWriter
+    {
+        void Write(Stream stream);
+    }
+
+    /// <summary>
+    /// Arguments of a TraceBinaryDataStreamHandler.
+    /// </summary>
+    public class TraceDataStreamEventArgs : EventArgs
+    {
+    }
 }

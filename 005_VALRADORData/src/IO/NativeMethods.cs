@@ -1,0 +1,48 @@
+namespace VALRADOR.Data.IO {
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>kernel32's CopyFileEx, which copies with progress callbacks and a cancel flag.</summary>
+    internal static class NativeMethods {
+        internal delegate CopyProgressResult CopyProgressRoutine(
+            long totalFileSize,
+            long totalBytesTransferred,
+            long streamSize,
+            long streamBytesTransferred,
+            uint streamNumber,
+            CopyProgressCallbackReason callbackReason,
+            IntPtr sourceFile,
+            IntPtr destinationFile,
+            IntPtr data);
+
+        internal enum CopyProgressResult : uint {
+            ProgressContinue = 0,
+            ProgressCancel = 1,
+            ProgressStop = 2,
+            ProgressQuiet = 3
+        }
+
+        internal enum CopyProgressCallbackReason : uint {
+            ChunkFinished = 0,
+            StreamSwitch = 1
+        }
+
+        [Flags]
+        internal enum CopyFileFlags : uint {
+            FailIfExists = 0x1,
+            Restartable = 0x2,
+            OpenSourceForWrite = 0x4,
+            AllowDecryptedDestination = 0x8
+        }
+
+        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        internal static extern bool CopyFileEx(
+            string existingFileName,
+            string newFileName,
+            CopyProgressRoutine progressRoutine,
+            IntPtr data,
+            ref bool cancel,
+            CopyFileFlags copyFlags);
+    }
+}
