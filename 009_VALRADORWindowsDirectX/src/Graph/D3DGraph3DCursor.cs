@@ -56,9 +56,9 @@ namespace VALRADOR.Windows.DirectX.Graph
 
         protected override void ComputeArrow()
         {
-            if (graph == null || !visible || (style & GraphCursorStyle.Arrow) != GraphCursorStyle.Arrow)
+            if (graph == null || !visible || (style & CursorStyle.Arrow) != CursorStyle.Arrow)
                 return;
-            if (orientation == GraphCursorOrientation.X)
+            if (orientation == CursorOrientation.Vertical)
             {
                 // Vertices are built once and cached; set the array to null to force a rebuild
                 // after arrowFmt changes.

@@ -1,7 +1,6 @@
 using System;
 using SlimDX.Direct3D9;
 using System.Drawing;
-using VALRADOR.Windows.DirectX.Core;
 using VALRADOR.Windows.DirectX.Direct3D9;
 
 namespace VALRADOR.Windows.DirectX.Graph
@@ -339,6 +338,48 @@ namespace VALRADOR.Windows.DirectX.Graph
 				}
 				catch (Exception) { };
 			}
+		}
+
+		// ****************************************************************
+
+		public double ComputeY(double x)
+		{
+			if (null == dataBuffer)
+				return double.NaN;
+			return ByteTrace.ComputeY(Sample, numPointsInBuffer, x0, xResolution, yTable, x);
+		}
+
+		// ****************************************************************
+
+		public double PeakYOverRange(double xStart, double xStop, out double xAxisLocationOfPeak)
+		{
+			if (null == dataBuffer)
+				throw new InvalidOperationException("No data yet.");
+			return ByteTrace.PeakYOverRange(Sample, numPointsInBuffer, x0, xResolution, yTable, xStart, xStop, out xAxisLocationOfPeak);
+		}
+
+		// ****************************************************************
+
+		public void ComputePoints(Span xSpan)
+		{
+			if (null == dataBuffer || null == vertices)
+			{
+				numLines = 0;
+				return;
+			}
+			// Cleared only after the null checks, so a missing buffer leaves the request pending.
+			computePointsNeeded = false;
+			int count = ByteTrace.ComputePoints(Sample, numPointsInBuffer, xSpan, x0, xResolution, yTable, z, color, vertices);
+			// Columns are joined as one strip, so count vertices give count - 1 segments.
+			numLines = count - 1;
+			UpdateVertexBufferFromVertices(count);
+		}
+
+		// ****************************************************************
+
+		private unsafe byte Sample(int index)
+		{
+			return dataBuffer.Buffer[index];
 		}
 
 		// ****************************************************************

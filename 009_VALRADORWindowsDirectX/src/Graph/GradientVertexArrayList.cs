@@ -85,7 +85,7 @@ namespace VALRADOR.Windows.DirectX.Graph
                 float intercept = vertex.x - slopeInv * vertex.y;
                 // Going down, the crossings are emitted from the highest key passed to the lowest,
                 // in line order.
-                for(int i = lastColorIdx-1; i > keyIndex; i--)
+                for(int i = lastColorIdx; i > keyIndex; i--)
                 {
                     vertices[currentVertex].x = slopeInv * (float)colorKey[i].Value + intercept;
                     vertices[currentVertex].y = (float)colorKey[i].Value;

@@ -70,7 +70,7 @@ namespace VALRADOR.Windows.DirectX.Graph
             {
                 return;
             }
-            if (this.width < 0)
+            if (width < 0)
             {
                 throw new ArgumentException("Width must be greater than or equal to zero");
             }

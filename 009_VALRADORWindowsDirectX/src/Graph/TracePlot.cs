@@ -193,97 +193,16 @@ namespace VALRADOR.Windows.DirectX.Graph
             {
                 return double.NaN;
             }
-            // Adding 0.5 rounds to the nearest sample for x at or above X0; the cast truncates
-            // toward zero.
-            int sampleIndex = (int)((x - x0) / xResolution + 0.5);    //Sample index starts at zero
-
-            if (sampleIndex < 0 || sampleIndex > dataBuffer.Length)
-            {
-                return double.NaN;
-            }
-            // An index one past the end is allowed through and clamped to the last sample, so x up
-            // to half a sample beyond the data still gets a value.
-            if (sampleIndex == dataBuffer.Length)
-            {
-                sampleIndex = dataBuffer.Length - 1;
-            }
-
-            return yTable[dataBuffer[sampleIndex]];
+            return ByteTrace.ComputeY(i => dataBuffer[i], dataBuffer.Length, x0, xResolution, yTable, x);
         }
 
         public double PeakYOverRange(double xStart, double xStop, out double xAxisLocationOfPeak)
         {
-            xAxisLocationOfPeak = double.NaN;
             if (dataBuffer == null || yTable == null)
             {
                 throw new InvalidOperationException("No data yet.");
             }
-            int startSampleIndex = (int)((xStart - x0) / xResolution);    //Sample index starts at zero
-            int stopSampleIndex = (int)((xStop - x0) / xResolution);      //Sample index starts at zero
-
-            if (startSampleIndex > dataBuffer.Length || stopSampleIndex < 0)
-            {
-                return double.NaN;
-            }
-
-            if (startSampleIndex < 0)
-            {
-                startSampleIndex = 0;
-            }
-            if (stopSampleIndex >= dataBuffer.Length)
-            {
-                stopSampleIndex = dataBuffer.Length - 1;
-            }
-
-            //Compute the x location of this sample
-            double xLoc = (startSampleIndex) * xResolution + x0;
-            // The peak starts from the lowest possible table value, so any sample replaces it only
-            // if it is strictly larger.
-            double peakValue = yTable[0];
-            if (xLoc < xStart)
-            {
-                startSampleIndex++;
-                xLoc += xResolution;
-            }
-            // No sample lies inside [xStart, xStop], so the sample nearer the range is returned.
-            // The reported location is a sample index, not an x value.
-            if (xLoc > xStop)   //Well, then both start and stop are in the same x index (interval)
-            {
-                startSampleIndex = (int)((xStart - x0) / xResolution);
-                if (startSampleIndex + 1 < dataBuffer.Length)
-                {
-                    if (xStart - ((startSampleIndex) * xResolution + x0) < ((startSampleIndex + 1) * xResolution + x0) - xStop)
-                    {
-                        xAxisLocationOfPeak = startSampleIndex;
-                        return yTable[dataBuffer[startSampleIndex]];
-                    }
-                    else
-                    {
-                        xAxisLocationOfPeak = startSampleIndex + 1;
-                        return yTable[dataBuffer[startSampleIndex + 1]];
-                    }
-                }
-                else
-                {
-                    xAxisLocationOfPeak = startSampleIndex;
-                    return yTable[dataBuffer[startSampleIndex]];
-                }
-            }
-            while (xLoc <= xStop && startSampleIndex <= stopSampleIndex)
-            {
-                //Add this trace point to the list if it is bigger than the previous one
-                if (yTable[dataBuffer[startSampleIndex]] > peakValue)
-                {
-                    peakValue = yTable[dataBuffer[startSampleIndex]];
-                    xAxisLocationOfPeak = startSampleIndex;
-                }
-                //Move on to the next trace sample
-                startSampleIndex++;
-                xLoc += xResolution;
-            }
-            
-
-            return peakValue;
+            return ByteTrace.PeakYOverRange(i => dataBuffer[i], dataBuffer.Length, x0, xResolution, yTable, xStart, xStop, out xAxisLocationOfPeak);
         }
 
         public void ComputePoints(Span xSpan)
@@ -293,79 +212,11 @@ namespace VALRADOR.Windows.DirectX.Graph
                 numLines = 0;
                 return;
             }
-
-            // This is cleared only after the null checks, so a missing buffer leaves the request
-            // pending.
-            computePointsNeeded = false;    //The 'reset' condition on ComputePointsNeeded is here.  It has to be here, not prior to 
-            //the null checks above, because we were not able to compute points because one or more of the required data structures
-            //were not set yet.
-
-            //Ensure that the instance x span argument is copied so we don't inadvertently grab a new span value in the middle of our work
-            xSpan = (Span)xSpan.Clone();
-
-            //Determine how many actual samples are on the screen right now
-            //Set the start and stop samples to all of the data items if the x span is wider than the dataBuffer,
-            //else cap the range to between the 0 and data item length.
-            int startSampleIndex = 0;
-            int stopSampleIndex = dataBuffer.Length - 1;
-            if (xSpan.Start > x0)
-            {
-                startSampleIndex = (int)((xSpan.Start - x0) / xResolution);
-            }
-            if (xSpan.Stop < x0 + (dataBuffer.Length - 1) * xResolution)
-            {
-                stopSampleIndex = (int)((xSpan.Stop - x0) / xResolution) + 1;
-            }
-            int fittingPower = 0;
-            //Compute how many data points will fit on a line (actual) pixel.           
-            while ((stopSampleIndex / (1 << fittingPower) - startSampleIndex / (1 << fittingPower) + 1) > NUM_VERTICES / 2)
-            {
-                fittingPower++;
-            }
-            int fittingValue = (1 << fittingPower);
-            int fittingMask = fittingValue - 1;
-
-            //Compute the x distance from one drawn point to the next, which spans (1 << fittingPower) trace data samples
-            double xDrawResolution = fittingValue * xResolution;
-
-            //Compute the first data point as the leftmost point that falls on the data buffer array and which is before the xSpan.Start or x0.
-
-            double xLoc = x0 + 0.5f * (fittingValue - 1) * xResolution + startSampleIndex * XResolution;
-
-            int i = 0;
-            uint abgr = (uint)Color.ToArgb();
-            while (startSampleIndex <= stopSampleIndex)
-            {
-                int maxValue = dataBuffer[startSampleIndex];
-                int minValue = maxValue;
-
-                //Move index to the next integer boundary of fittingIndex
-                startSampleIndex++;
-                // Each column covers samples up to the next multiple of fittingValue, and records
-                // the smallest and largest bytes so that narrow peaks survive the reduction.
-                while ((startSampleIndex & fittingMask) > 0 && startSampleIndex <= stopSampleIndex)
-                {
-                    if (dataBuffer[startSampleIndex] > maxValue)
-                    {
-                        maxValue = dataBuffer[startSampleIndex];
-                    }
-                    else if (dataBuffer[startSampleIndex] < minValue)
-                    {
-                        minValue = dataBuffer[startSampleIndex];
-                    }
-                    startSampleIndex++;
-                }
-
-                vertices[i++] = new PositionColorVertex() { x = (float)xLoc, y = yTable[maxValue], z = z, Color = abgr };
-                vertices[i++] = new PositionColorVertex() { x = (float)xLoc, y = yTable[minValue], z = z, Color = abgr };
-
-
-                xLoc += xDrawResolution;
-            }
+            // Cleared only after the null checks, so a missing buffer leaves the request pending.
+            computePointsNeeded = false;
+            int i = ByteTrace.ComputePoints(i2 => dataBuffer[i2], dataBuffer.Length, xSpan, x0, xResolution, yTable, z, Color, vertices);
             // Columns are joined as one strip, so i vertices give i - 1 segments.
             numLines = i - 1;
-
-            //Copy the computed vertices to the vertex buffer
             UpdateVertexBufferFromVertices(i);
         }
 
