@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using ActiproSoftware.Products.Docking.Interop.Prism;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 namespace ActiproSoftware.Windows.Prism.Regions {

@@ -54,7 +54,7 @@ namespace ActiproSoftware.Windows.Prism.Regions {
 				// ItemType reads Document when unset, so only a value that does not come from the
 				// default counts. Without this check an attached initializer would never be
 				// consulted.
-				DependencyPropertyValueSource source = DependencyPropertyHelper.GetValueSource(dependencyObject, DockingWindowItemTypeProvider.ItemTypeProperty);
+				ValueSource source = DependencyPropertyHelper.GetValueSource(dependencyObject, DockingWindowItemTypeProvider.ItemTypeProperty);
 				if (source.BaseValueSource != BaseValueSource.Default)
 					return DockingWindowItemTypeProvider.GetItemType(dependencyObject);
 

@@ -15,7 +15,10 @@ namespace VALRADOR.Windows {
         /// </summary>
         private int sem;
         private Mutex semLock;
-        private AutoResetEvent waitEvent;
+        /// <summary>
+        /// Counts its releases, so two Ups before a waiter wakes release two waiters.
+        /// </summary>
+        private System.Threading.Semaphore waitEvent;
         private AutoResetEvent releaseEvent;
         /// <summary>
         /// This is volatile because woken waiters read it without holding the mutex.
@@ -35,7 +38,7 @@ namespace VALRADOR.Windows {
         public Semaphore(int initialCount) {
             sem = initialCount;
             releasingAll = false;
-            waitEvent = new AutoResetEvent(false);
+            waitEvent = new System.Threading.Semaphore(0, int.MaxValue);
             releaseEvent = new AutoResetEvent(false);
             semLock = new Mutex(false);
         }
@@ -62,11 +65,11 @@ namespace VALRADOR.Windows {
             // owned by its thread, so it is released on this same thread.
             semLock.WaitOne();
             releasingAll = true;
-            // An AutoResetEvent lets one thread through per Set. Waiting on releaseEvent after
-            // each Set keeps two Sets from merging into one. For example, -3 takes three rounds.
+            // Each Release lets one waiter through. Waiting on releaseEvent after each one keeps the
+            // waiters acknowledging in turn. For example, -3 takes three rounds.
             while (sem < 0) {
                 sem++;
-                waitEvent.Set();
+                waitEvent.Release();
                 // ensures atomicity
                 releaseEvent.WaitOne();
             }
@@ -110,7 +113,7 @@ namespace VALRADOR.Windows {
         public void Up() {
             semLock.WaitOne();
             if (sem < 0) {
-                waitEvent.Set();
+                waitEvent.Release();
                 sem++;
             }
             else {

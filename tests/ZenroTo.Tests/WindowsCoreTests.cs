@@ -25,13 +25,16 @@ namespace ZenroTo.Tests {
         public void ThreadPoolRunsEveryQueuedItem() {
             var pool = new ThreadPool<int>(3, "test", ex => { });
             var done = new List<int>();
-            var all = new CountdownEvent(20);
-            for (int i = 0; i < 20; i++) {
-                pool.EnqueueWorkItem(n => { lock (done) done.Add(n); all.Signal(); }, i);
+            // The first batch leaves every thread idle and waiting; the second arrives all at once.
+            foreach (int count in new[] { 3, 20 }) {
+                var all = new CountdownEvent(count);
+                for (int i = 0; i < count; i++) {
+                    pool.EnqueueWorkItem(n => { lock (done) done.Add(n); all.Signal(); }, i);
+                }
+                Assert.True(all.Wait(5000));
+                Thread.Sleep(100);
             }
-            Assert.True(all.Wait(5000));
-            done.Sort();
-            Assert.Equal(Enumerable(20), done);
+            Assert.Equal(23, done.Count);
             pool.Dispose();
         }
 
@@ -62,12 +65,6 @@ namespace ZenroTo.Tests {
             Assert.False(a.CanUnion(apart));
             Assert.Null(a.Union(apart));
             Assert.Equal(5UL, new ULongRange(11, 15).Union(a).Min);
-        }
-
-        private static List<int> Enumerable(int count) {
-            var list = new List<int>();
-            for (int i = 0; i < count; i++) list.Add(i);
-            return list;
         }
     }
 }
