@@ -4,7 +4,7 @@ using VALRADOR.Expression.Behaviors;
 using MitaLor.SpectrumPC.Infrastructure.Interfaces;
 using MitaLor.SpectrumPC.Infrastructure.Views;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MitaLor.SpectrumPC.Infrastructure.Behaviors
 {

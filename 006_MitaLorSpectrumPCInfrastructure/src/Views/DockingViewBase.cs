@@ -9,7 +9,7 @@ using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls.Docking;
 using MitaLor.SpectrumPC.Infrastructure.MVVM;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MitaLor.SpectrumPC.Infrastructure.Interfaces;
 using Microsoft.Practices.Prism;
 using VALRADOR.Expression;
@@ -112,10 +112,6 @@ namespace MitaLor.SpectrumPC.Infrastructure.Views
                 if (DockingWindow != null)
                 {
                     if (DockingWindow is DocumentWindow)
-                    {
-                        (DockingWindow as DocumentWindow).CanEditTitle = value;
-                    }
-                    else if (DockingWindow is ToolWindow)
                     {
                         (DockingWindow as DocumentWindow).CanEditTitle = value;
                     }
@@ -330,7 +326,7 @@ namespace MitaLor.SpectrumPC.Infrastructure.Views
 
         protected void RaisePropertyChanged<T>( Expression<Func<T>> propertyExpression )
         {
-            RaisePropertyChanged( propertyExpression.Name );
+            RaisePropertyChanged( Microsoft.Practices.Prism.ViewModel.PropertySupport.ExtractPropertyName( propertyExpression ) );
         }
 
         protected virtual void RaisePropertyChanged( string propertyName )
@@ -438,7 +434,7 @@ namespace MitaLor.SpectrumPC.Infrastructure.Views
             set {
                 if ( value != isActive ) {
                     isActive = value;
-                    RaisePropertyChanged( () => isActive );
+                    RaisePropertyChanged( () => IsActive );
                     this.OnIsActiveChanged(EventArgs.Empty);
                 }
             }
