@@ -8,7 +8,7 @@ using System.Windows;
 
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using VALRADOR.Windows.MVVM;
 

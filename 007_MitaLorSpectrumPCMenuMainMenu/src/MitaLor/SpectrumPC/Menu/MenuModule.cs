@@ -3,7 +3,8 @@ using System.Windows;
 
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 using VALRADOR.Windows.MVVM;
 
@@ -41,7 +42,7 @@ namespace MitaLor.SpectrumPC.Menu
 
 
 
-      IMenuService mainMenu = container.Resolve<MainMenuService>();
+      IMenuService mainMenu = container.Resolve<IMenuService>();
 
       // get the menus defined in the menu resource dictionary
       MenuItemNode fileMenu = (MenuItemNode)Application.Current.Resources["FileMenu"];

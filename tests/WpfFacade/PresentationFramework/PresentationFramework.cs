@@ -12,3 +12,21 @@ namespace System.Windows.Data
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 }
+
+namespace System.Windows
+{
+    public class Window
+    {
+        public bool? ShowDialog()
+        {
+            throw new NotSupportedException("No windows in tests.");
+        }
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class DataGrid
+    {
+    }
+}
