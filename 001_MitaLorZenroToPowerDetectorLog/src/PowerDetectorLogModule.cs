@@ -2,12 +2,12 @@ using System.Windows;
 
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using VALRADOR.Data;
 using VALRADOR.Data.BandId;
 using VALRADOR.Data.PowerDetector;
 using VALRADOR.Data.PowerDetector.IO;
-using VALRADOR.SpectrumPC.Infrastructure;
 using MitaLor.ZenroTo.PowerDetectorLog.Analysis;
 using MitaLor.ZenroTo.PowerDetectorLog.Controllers;
 using MitaLor.ZenroTo.PowerDetectorLog.Settings;

@@ -73,7 +73,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
 
         async Task<FftResults> PerformAnalysisAsync(List<Sample> data)
         {
-            return await TaskEx.Run(() =>
+            return await Task.Run(() =>
                 {
                     var sw = new Stopwatch();
                     sw.Start();
@@ -112,7 +112,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
                     var r = takex.Select(x => Math.Log10(x.MagnitudeSquared())*10.0);
                     var binsRaw = r.ToArray();
 
-                    var numTicks = data[data.Count - 1].UtcTimeStamp.Ticks - data[0].UtcTimeStamp.Ticks;
+                    var numTicks = data[data.Count - 1].UtcTimeStamp.ToUnixTimeTicks() - data[0].UtcTimeStamp.ToUnixTimeTicks();
                     // Ticks are converted to seconds; with identical first and last timestamps
                     // this is zero and the sample rate becomes infinite.
                     var timeScale = numTicks/(double) TimeSpan.TicksPerMillisecond/1000.0;

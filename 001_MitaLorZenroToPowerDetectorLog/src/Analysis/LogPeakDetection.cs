@@ -153,7 +153,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
       });
 
       // The peak search runs on a thread-pool thread so the calling thread is not blocked.
-      var peakIndexes = await TaskEx.Run(func);
+      var peakIndexes = await Task.Run(func);
 
       return peakIndexes;
     }

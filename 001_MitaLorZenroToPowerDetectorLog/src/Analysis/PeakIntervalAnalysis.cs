@@ -133,7 +133,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
       });
 
       // The scan runs on a thread-pool thread so the calling thread is not blocked.
-      var peakIntervalResults = await TaskEx.Run(func);
+      var peakIntervalResults = await Task.Run(func);
 
       return peakIntervalResults;
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using NodaTime;
-using MitaLor.ZenroTo.Infrastructure.Data;
 using System.Diagnostics;
 using VALRADOR.Data.PowerDetector;
 
@@ -42,12 +41,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
         }
 
         /// <summary>
-        /// TaskEx comes from Microsoft.Bcl.Async, since Task.Run is not available on .NET Framework
-        /// 4.0.
+        /// Runs the analysis on the thread pool.
         /// </summary>
         private async Task<List<int>> PerformAnalysisAsync(List<Sample> data)
         {
-            return await TaskEx.Run(() =>
+            return await Task.Run(() =>
                 {
                     Stopwatch watch = new Stopwatch();
                     watch.Start();

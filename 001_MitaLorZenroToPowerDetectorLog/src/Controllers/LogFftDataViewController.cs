@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using MitaLor.ZenroTo.PowerDetectorLog.Analysis;
 using MitaLor.ZenroTo.PowerDetectorLog.Views;
 using MitaLor.SpectrumPC.Infrastructure.Events;

@@ -179,7 +179,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
 			int startIndex = (int)(xStart - x0);
 			int stopIndex = (int)(xStop - x0);
 
-			if (startIndex > dataBuffer.Length || stopIndex < 0)
+			if (startIndex >= dataBuffer.Length || stopIndex < 0)
 			{
 				// requested range does not exist within the data buffer
 				return float.NaN;
@@ -233,8 +233,9 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
 
 			// search search range to find the peak
 			double peakY = double.MinValue;
-			// x and startIndex advance together, so x is always startIndex + x0.
-			for (; x <= xStop; x++)
+			// x and startIndex advance together, so x is always startIndex + x0; the search stops
+			// at the end of the buffer.
+			for (; x <= xStop && startIndex <= stopIndex; x++)
 			{
 				if (dataBuffer[startIndex] > peakY)
 				{

@@ -23,13 +23,13 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
 
 		public double GetAxisValue(Instant time)
 		{
-			return ((time.Ticks - startOffsetInstant.Ticks) / ((double)timeUnit.Ticks));
+			return ((time.ToUnixTimeTicks() - startOffsetInstant.ToUnixTimeTicks()) / ((double)timeUnit.BclCompatibleTicks));
 		}
 
 		public Instant GetInstant(double axisValue)
 		{
 			// The value is rounded to a whole tick, since instants are at tick resolution.
-			return new Instant((long)System.Math.Round(axisValue * timeUnit.Ticks + startOffsetInstant.Ticks));
+			return Instant.FromUnixTimeTicks((long)System.Math.Round(axisValue * timeUnit.BclCompatibleTicks + startOffsetInstant.ToUnixTimeTicks()));
 		}
 
         public OffsetDateTime GetOffsetDateTime(double axisValue)

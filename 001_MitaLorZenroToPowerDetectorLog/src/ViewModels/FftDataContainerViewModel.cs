@@ -4,9 +4,7 @@ using System.Linq.Expressions;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using MitaLor.ZenroTo.PowerDetectorLog.Graph;
-using MitaLor.ZenroTo.PowerDetectorLog.Messages;
 using MitaLor.SpectrumPC.Infrastructure.Views;
-using FftData = VALRADOR.Data.PowerDetector.FftData;
 
 namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 {
@@ -74,8 +72,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 		
 		private void SwapColors()
 		{
-			// Any mode other than Color switches to Color.
-			colorTheme.Mode = colorTheme.Mode == ColorMode.Color ? ColorMode.Grayscale : ColorMode.Color;
+			colorTheme.SwapModes();
 		}
 
 		private void LogGraphViewModelOnLogChanged(object sender, EventArgs eventArgs)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using System.Windows.Input;
-using ActiproSoftware.Windows.Controls.NavigationBar;
 using ActiproSoftware.Windows.Extensions;
 using Microsoft.Practices.Prism.Commands;
 using MitaLor.ZenroTo.PowerDetectorLog.Analysis;
@@ -195,8 +194,9 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 			// Rounds to the nearest bin: 2.4 gives bin 2, 2.5 gives bin 3. Negative values from
 			// -0.5 to just under 0 truncate to bin 0.
 			var fftBinIndex = (int)(CursorIndex + 0.5);
-			// Outside 0 to Length-1 the power reads NaN rather than throwing.
-			if (fftBinIndex < 0 || fftBinIndex >= FftResults.Length)
+			// Outside 0 to Length the power reads NaN rather than throwing; Length, half a bin past
+			// the end, reads the last bin.
+			if (fftBinIndex < 0 || fftBinIndex > FftResults.Length)
 			{
 				power = double.NaN;
 			}

@@ -28,7 +28,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 		/// <summary>
 		/// Starts as Itu2, then takes the stored setting in the constructor.
 		/// </summary>
-		private ItuRegion ituRegion = ItuRegion.Itu2;
+		private ItuRegion ituRegion = ItuRegion.Region2;
 		private string frequencyString;
 		private string ituDescription;
 		private string pointsOfInterestDescription;
@@ -91,11 +91,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 			{
 				switch (ituRegion)
 				{
-					case ItuRegion.Itu1:
+					case ItuRegion.Region1:
 						return "Region 1";
-					case ItuRegion.Itu2:
+					case ItuRegion.Region2:
 						return "Region 2";
-					case ItuRegion.Itu3:
+					case ItuRegion.Region3:
 						return "Region 3";
 					default:
 						return "Error: Unknown Region!";
@@ -212,17 +212,17 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 			// Cycles 1, 2, 3, then back to 1; an unknown value goes to 2.
 			switch (ItuRegion)
 			{
-				case ItuRegion.Itu1:
-					ItuRegion = ItuRegion.Itu2;
+				case ItuRegion.Region1:
+					ItuRegion = ItuRegion.Region2;
 					break;
-				case ItuRegion.Itu2:
-					ItuRegion = ItuRegion.Itu3;
+				case ItuRegion.Region2:
+					ItuRegion = ItuRegion.Region3;
 					break;
-				case ItuRegion.Itu3:
-					ItuRegion = ItuRegion.Itu1;
+				case ItuRegion.Region3:
+					ItuRegion = ItuRegion.Region1;
 					break;
 				default:
-					ItuRegion = ItuRegion.Itu2;
+					ItuRegion = ItuRegion.Region2;
 					break;
 			}
 		}

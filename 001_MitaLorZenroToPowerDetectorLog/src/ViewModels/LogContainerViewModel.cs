@@ -321,7 +321,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 
         private void SwapColors()
         {
-            colorTheme.Mode = colorTheme.Mode == ColorMode.Light ? ColorMode.Dark : ColorMode.Light;
+            colorTheme.SwapModes();
         }
 
         private void AdjustPeakLabelSpacing()
@@ -469,7 +469,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
         private void ShowAllDataFftResults()
         {
             // don't want to recalculate if we already have the FFT results for all data. 
-            if (fftAllDataAnalysis.Results != null && fftAllDataAnalysis.Results.Error == FftResultsError.None)
+            if (fftAllDataAnalysis.Results != null && fftAllDataAnalysis.Results.Error == FftResultsError.OkNoError)
             {
                 FftAllDataAnalysisFinishedAction();
                 return;
@@ -529,7 +529,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
             // Null results end the action silently, with no event and no dialog.
             if (fftAllDataAnalysis.Results != null)
             {
-                if (fftAllDataAnalysis.Results.Error == FftResultsError.None)
+                if (fftAllDataAnalysis.Results.Error == FftResultsError.OkNoError)
                 {
                     var eventArgs = new ShowFftDataEventArgs
                     {
@@ -568,14 +568,14 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
                 caption = "Error";
                 text = "There was an unknown error while processing the FFT for this plot. Recommend closing the application and trying again.";
             }
-            dialogService.ShowMessage(text,  caption, type: DialogButton.Ok, image: DialogImage.Error);
+            dialogService.ShowMessage(text,  caption, DialogButton.OK, DialogImage.Error);
         }
 
         private void FftPortionDataAnalysisFinishedAction()
         {
             if (fftPortionAnalysis.Results != null)
             {
-                if (fftPortionAnalysis.Results.Error == FftResultsError.None)
+                if (fftPortionAnalysis.Results.Error == FftResultsError.OkNoError)
                 {
                     // In order for events to be properly fired this needs to be executed on the UI Dispatcher thread
                     Application.Current.Dispatcher.Invoke(new Action(() =>

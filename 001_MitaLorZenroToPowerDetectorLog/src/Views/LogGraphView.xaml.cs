@@ -197,7 +197,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
             SolidColorBrush foreground = (SolidColorBrush)this.FindResource("LightThemeForegroundBrush");
             SolidColorBrush background = (SolidColorBrush)this.FindResource("LightThemeBackgroundBrush");
 
-            if (this.ViewModel.ColorMode == VALRADOR.Wpf.ColorTheme.ColorThemeMode.Dark)
+            if (this.ViewModel.ColorMode == ColorMode.Black)
             {
                 foreground = (SolidColorBrush)this.FindResource("DarkThemeForegroundBrush");
                 background = (SolidColorBrush)this.FindResource("DarkThemeBackgroundBrush");
@@ -301,6 +301,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
                     newViewModel.ProbeChangedLabelsChanged += this.OnProbeChangedLabelsChanged;
                     newViewModel.HorizontalCursorIsActiveChanged += this.OnHorizontalCursorIsActiveChanged;
 
+                    this.RefreshColorScheme();
                     this.RenderGraph();
                 }
             }
@@ -448,7 +449,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
 
             // Withouth 1 + so that all of the data appears within the graph bounds, otherwise
             // Sometimes some data will appear off to the right side.
-            var duration = NodaTime.Duration.FromTicks((long)Math.Round((log.EndTime.Ticks - log.StartTime.Ticks) / (double)log.SamplesArray.Length));
+            var duration = NodaTime.Duration.FromTicks((long)Math.Round((log.EndTime.ToUnixTimeTicks() - log.StartTime.ToUnixTimeTicks()) / (double)log.SamplesArray.Length));
             // Each axis step is the mean time between samples, rounded to whole ticks. For
             // example, a log spanning 10 s with 5 samples gives 2 s per step.
             this.axisConverter = new TimeAxisConverter(log.StartTimeWithOffset, duration);
@@ -458,11 +459,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
             xspan.ResetLimits();
             double minX = this.axisConverter.GetAxisValue(log.StartTime);
             double maxX = this.axisConverter.GetAxisValue(log.EndTime);
-            // Zooming in stops at a width of 100 axis units, which is also the width Shift+Plus
-            // jumps to.
-            double minWidth = 100;
             // The widest view is the whole log, and the initial span below covers exactly that.
             double maxWidth = maxX - minX;
+            // Zooming in stops at a width of 100 axis units, which is also the width Shift+Plus
+            // jumps to; a log shorter than that cannot be zoomed.
+            double minWidth = Math.Min(100, maxWidth);
             xspan.SetLimits(minX, maxX, minWidth, maxWidth);
             xspan.SetSpan((xspan.Max + xspan.Min) / 2, xspan.Max - xspan.Min);
 

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
+using Unity;
 using MitaLor.SpectrumPC.Infrastructure;
 using MitaLor.SpectrumPC.Infrastructure.Converters;
 using MitaLor.SpectrumPC.Infrastructure.Events;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
+using Unity;
 using MitaLor.SpectrumPC.Infrastructure;
 using MitaLor.SpectrumPC.Infrastructure.Converters;
 using MitaLor.SpectrumPC.Infrastructure.Events;
