@@ -98,9 +98,6 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
                             }
                             else
                             {
-                                // A return to the current name does not clear the candidate, so a
-                                // brief change and a later real one may be reported at the earlier
-                                // index.
                                 if (data[i].UtcTimeStamp - time >= Duration.FromSeconds(2))
                                 {
                                     currentValue = value;
@@ -108,6 +105,12 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
                                     index = -1;
                                 }
                             }
+                        }
+                        else
+                        {
+                            // A return to the current name drops the candidate, so a brief change
+                            // is not reported at the place of a later real one.
+                            index = -1;
                         }
                 }
             }
