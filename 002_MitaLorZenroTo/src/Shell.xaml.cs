@@ -10,7 +10,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using MitaLor.SpectrumPC.Infrastructure.Events;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Themes;
 

@@ -1,10 +1,11 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Logging;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 using VALRADOR.Windows.MVVM;
 using MitaLor.SpectrumPC.Infrastructure;

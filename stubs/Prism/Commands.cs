@@ -82,6 +82,55 @@ namespace Microsoft.Practices.Prism.Commands
         }
     }
 
+    /// <summary>A command that calls its delegates with the command parameter, cast to T.</summary>
+    public class DelegateCommand<T> : ICommand
+    {
+        private readonly Action<T> execute;
+        private readonly Func<T, bool> canExecute;
+
+        public DelegateCommand(Action<T> execute)
+            : this(execute, null)
+        {
+        }
+
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
+        {
+            if (execute == null)
+            {
+                throw new ArgumentNullException("execute");
+            }
+            this.execute = execute;
+            this.canExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(T parameter)
+        {
+            return canExecute == null || canExecute(parameter);
+        }
+
+        public void Execute(T parameter)
+        {
+            execute(parameter);
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        bool ICommand.CanExecute(object parameter)
+        {
+            return CanExecute((T)parameter);
+        }
+
+        void ICommand.Execute(object parameter)
+        {
+            Execute((T)parameter);
+        }
+    }
+
     /// <summary>
     /// A command over registered commands: it can execute when every taking part can, and runs them
     /// all. When it monitors activity, only registered commands that are IActiveAware and active

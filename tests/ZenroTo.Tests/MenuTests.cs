@@ -8,7 +8,7 @@ using VALRADOR.Windows.MVVM;
 using Xunit;
 
 namespace ZenroTo.Tests {
-    [Collection("ServiceLocator")]
+    [Collection("SharedState")]
     public class MenuTests {
         [Fact]
         public void FileOpenAsksForRegisteredTypesPublishesThePathsAndReportsAnError() {

@@ -18,6 +18,7 @@ using VALRADOR.Data.PowerDetector.IO;
 using Xunit;
 
 namespace ZenroTo.Tests {
+    [Collection("SharedState")]
     public class PowerDetectorLogTests {
         private static readonly Instant Start = Instant.FromUtc(2024, 3, 5, 13, 0, 0);
 

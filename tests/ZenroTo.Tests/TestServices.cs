@@ -6,9 +6,9 @@ using VALRADOR.Windows.MVVM;
 using Xunit;
 
 namespace ZenroTo.Tests {
-    /// <summary>Tests that set the global service locator run one at a time.</summary>
-    [CollectionDefinition("ServiceLocator", DisableParallelization = true)]
-    public class ServiceLocatorCollection {
+    /// <summary>Tests that set the global service locator or save the user settings run one at a time.</summary>
+    [CollectionDefinition("SharedState", DisableParallelization = true)]
+    public class SharedStateCollection {
     }
 
     /// <summary>The services a test hands to the program's code through the service locator.</summary>

@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Modularity;
+using MitaLor.SpectrumPC.Infrastructure;
+using MitaLor.SpectrumPC.Infrastructure.Events;
+using MitaLor.SpectrumPC.Infrastructure.Services;
+using VALRADOR.Windows.MVVM;
+using VALRADOR.Windows.Utils;
+
+namespace MitaLor.SpectrumPC.Common
+{
+	/// <summary>
+	/// Joins the common parts: the "Recent Files" submenu of the File menu, kept in the program's
+	/// settings and filled from AddFileToMostRecentlyUsedMenu events, whose items open their file
+	/// through FileOpenEvent; and HTML files in FileOpenEvent (the help pages), which go to the
+	/// system's program for them.
+	/// </summary>
+	public class CommonModule : IModule
+	{
+		private readonly IMenuService menuService;
+		private readonly IEventAggregator events;
+		private readonly MostRecentlyUsedMenuService recentFiles = new MostRecentlyUsedMenuService();
+
+		public CommonModule(IMenuService menuService, IEventAggregator events)
+		{
+			this.menuService = menuService;
+			this.events = events;
+		}
+
+		public void Initialize()
+		{
+			var recentFilesMenu = new MenuItemNode(DefaultTopLevelMenuNames.File) { Text = "Recent _Files", SortIndex = 99 };
+			menuService.RegisterMenu(recentFilesMenu);
+			var items = new MostRecentlyUsedItems(8, ZenroTo.Properties.Settings.Default, "RecentFiles");
+			recentFiles.InitializeServiceAndMenu(recentFilesMenu, new DelegateCommand<MostRecentlyUsedMenuItemNode>(OpenRecentFile), items);
+
+			events.GetEvent<AddFileToMostRecentlyUsedMenu>().Subscribe(recentFiles.AddFile);
+			events.GetEvent<FileOpenEvent>().Subscribe(OpenHtmlFiles);
+		}
+
+		private void OpenRecentFile(MostRecentlyUsedMenuItemNode node)
+		{
+			string file = recentFiles.GetFilenameFromNodeAndRemoveIfFileDoesNotExist(node);
+			if (file != null)
+			{
+				events.GetEvent<FileOpenEvent>().Publish(new FileOpenEventArgs(new[] { file }));
+			}
+		}
+
+		private static void OpenHtmlFiles(FileOpenEventArgs args)
+		{
+			string[] html = { FileExtensions.HtmlFileExtension, FileExtensions.HtmFileExtension };
+			foreach (string file in args.FileNames.Where(x => html.Contains(Path.GetExtension(x), StringComparer.OrdinalIgnoreCase)))
+			{
+				Process.Start(file);
+			}
+		}
+	}
+}
