@@ -20,7 +20,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
     public enum DockingWindowState { Docked, Tabbed, Floating }
 
-    public enum Direction { Content, Left, Top, Right, Bottom }
+    public enum Direction { Content, Left }
 
     public class DockingWindowEventArgs : EventArgs
     {

@@ -7,7 +7,6 @@ namespace SlimDX.Direct3D9
     [Flags]
     public enum VertexFormat
     {
-        None = 0,
         Position = 0x2,
         Normal = 0x10,
         PointSize = 0x20,
@@ -17,7 +16,7 @@ namespace SlimDX.Direct3D9
 
     public enum PrimitiveType { LineStrip = 3, TriangleList = 4 }
 
-    public enum FontQuality { Default = 0, ClearType = 5 }
+    public enum FontQuality { ClearType = 5 }
 
     public enum FontWeight { Normal = 400, Bold = 700 }
 
@@ -32,16 +31,16 @@ namespace SlimDX.Direct3D9
     public enum DrawTextFormat { Left = 0, Right = 0x2 }
 
     [Flags]
-    public enum SpriteFlags { None = 0, AlphaBlend = 0x10 }
+    public enum SpriteFlags { AlphaBlend = 0x10 }
 
     public enum ImageFileFormat { Bmp = 0, Jpg = 1, Png = 3 }
 
     public enum Format { A8R8G8B8 = 21, X8R8G8B8 = 22, D16 = 80 }
 
     [Flags]
-    public enum Usage { None = 0, WriteOnly = 0x8 }
+    public enum Usage { WriteOnly = 0x8 }
 
-    public enum Pool { Default = 0, Managed = 1 }
+    public enum Pool { Default = 0 }
 
     [Flags]
     public enum LockFlags { None = 0 }
@@ -60,13 +59,13 @@ namespace SlimDX.Direct3D9
 
     public enum MultisampleType { None = 0, NonMaskable = 1 }
 
-    public enum PresentInterval { Default = 0, Immediate = unchecked((int)0x80000000) }
+    public enum PresentInterval { Immediate = unchecked((int)0x80000000) }
 
     public enum SwapEffect { Discard = 1 }
 
     public enum DeviceType { Hardware = 1 }
 
-    public enum TransformState { View = 2, Projection = 3, World = 256 }
+    public enum TransformState { View = 2, World = 256 }
 
     public enum RenderState
     {
@@ -83,7 +82,7 @@ namespace SlimDX.Direct3D9
         EmissiveMaterialSource = 148
     }
 
-    public enum Cull { None = 1, Clockwise = 2, Counterclockwise = 3 }
+    public enum Cull { Counterclockwise = 3 }
 
     public enum ColorSource { Material = 0, Color1 = 1 }
 
@@ -92,5 +91,5 @@ namespace SlimDX.Direct3D9
     public enum LightType { Point = 1 }
 
     [Flags]
-    public enum Caps3 { None = 0, CopyToVideoMemory = 0x100, CopyToSystemMemory = 0x200 }
+    public enum Caps3 { CopyToSystemMemory = 0x200 }
 }
