@@ -287,7 +287,15 @@ namespace VALRADOR.Windows.DirectX.Graph
 				return;
 			double near = NEAR_PIXELS * XAxis.Width / graph.GraphBounds.Width;
 			double location;
-			SelectedFunction.PeakYOverRange(x - near, x + near, out location);
+			try
+			{
+				SelectedFunction.PeakYOverRange(x - near, x + near, out location);
+			}
+			catch (InvalidOperationException)
+			{
+				// A plot with no data yet has no peak.
+				return;
+			}
 			XAxisLocationOfPeak = location;
 		}
 
