@@ -98,12 +98,14 @@ namespace VALRADOR.Windows {
             sem--;
             semLock.ReleaseMutex();
             waitEvent.WaitOne();
+            // Read once: ReleaseAll may clear the flag as soon as the last waiter acknowledges.
+            bool released = releasingAll;
             // This acknowledges the wake-up so ReleaseAll can move on to the next waiter.
-            if (releasingAll) {
+            if (released) {
                 releaseEvent.Set();
             }
             // False means the thread was woken by ReleaseAll rather than by Up.
-            return !releasingAll;
+            return !released;
         }
 
         /// <summary>

@@ -24,6 +24,11 @@ namespace ZenroTo.Tests {
             segment.Overflows.Add(new TraceOverflow { Start = 1, Stop = 2 });
             segment.SetData(new byte[] { 1, 2, 250 });
             trace.TraceSegments.Add(segment);
+            var second = new TraceSegment();
+            second.FrequencySpan.Offset = 2e6;
+            second.AmplitudeSpan.Offset = -100;
+            second.SetData(new byte[] { 7, 8 });
+            trace.TraceSegments.Add(second);
             var stream = new MemoryStream();
             new AverageTraceWriter(trace).Write(stream);
             stream.Position = 0;
@@ -34,12 +39,16 @@ namespace ZenroTo.Tests {
             Assert.Equal("A123", read.DeviceProperties["Serial"].Value);
             Assert.Equal(trace.BeginTime, read.BeginTime.ToUniversalTime());
             Assert.Equal(trace.Location.Id, read.Location.Id);
-            TraceSegment back = read.TraceSegments.Single();
+            Assert.Equal(2, read.TraceSegments.Count);
+            TraceSegment back = read.TraceSegments[0];
             Assert.Equal(1e6, read.MinFrequency);
-            Assert.Equal(1.002e6, read.MaxFrequency);
+            Assert.Equal(1.002e6, back.MaxFrequency);
             Assert.Equal(-120, back.AmplitudeSpan.Offset);
             Assert.Equal(2, back.Overflows.Single().Stop);
             Assert.Equal(new byte[] { 1, 2, 250 }, Bytes(back));
+            Assert.Equal(2e6, read.TraceSegments[1].FrequencySpan.Offset);
+            Assert.Equal(-100, read.TraceSegments[1].AmplitudeSpan.Offset);
+            Assert.Equal(new byte[] { 7, 8 }, Bytes(read.TraceSegments[1]));
         }
 
         [Fact]

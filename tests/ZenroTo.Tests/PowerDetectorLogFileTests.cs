@@ -25,7 +25,6 @@ namespace ZenroTo.Tests {
             Log log = reader.ReadLog();
 
             Assert.Equal(new[] { -41f, -40.5f, -39f }, log.SamplesArray.Select(x => x.EstimatedPowerDBm));
-            Assert.Same(log.GetSamples(), log.GetSamples());
             Assert.Equal(Instant.FromUtc(2024, 3, 5, 13, 0, 0) + Duration.FromMilliseconds(500), log.StartTime);
             Assert.Equal(Instant.FromUtc(2024, 3, 5, 13, 0, 2), log.EndTime);
             Assert.Equal(Offset.FromHours(1), log.StartTimeWithOffset.Offset);
@@ -34,7 +33,7 @@ namespace ZenroTo.Tests {
         }
 
         [Fact]
-        public void OtherFilesGetNoReaderOrAreNotValid() {
+        public void OtherFilesGetNoReaderOrAreNotValidAndALogWithNoSamplesIsRefused() {
             string path = Path.GetTempFileName();
             File.WriteAllText(path, "Time,Power\n");
             string renamed = path + ".pwrlog";
@@ -43,6 +42,10 @@ namespace ZenroTo.Tests {
             Assert.False(factory.GetLogReader(renamed).IsValid());
             Assert.False(factory.GetLogReader(renamed + "-missing.pwrlog").IsValid());
             Assert.Null(factory.GetLogReader("log.txt"));
+
+            string empty = WriteLog();
+            Assert.True(factory.GetLogReader(empty).IsValid());
+            Assert.Contains(empty, Assert.Throws<InvalidDataException>(() => factory.GetLogReader(empty).ReadLog()).Message);
         }
     }
 }

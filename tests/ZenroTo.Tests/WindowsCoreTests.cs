@@ -39,13 +39,22 @@ namespace ZenroTo.Tests {
         }
 
         [Fact]
-        public void SemaphoreDownBlocksUntilUp() {
+        public void SemaphoreDownBlocksUntilUpAndFailsOnReleaseAll() {
             var sem = new VALRADOR.Windows.Semaphore(0);
             Task<bool> down = Task.Run(() => sem.Down());
             Assert.False(down.Wait(200));
             sem.Up();
             Assert.True(down.Wait(2000));
             Assert.True(down.Result);
+            // A waiter woken by ReleaseAll gets false, however soon ReleaseAll clears its flag.
+            for (int i = 0; i < 500; i++) {
+                Task<bool> released = Task.Run(() => sem.Down());
+                while (sem.Count >= 0) {
+                    Thread.Sleep(1);
+                }
+                sem.ReleaseAll(0);
+                Assert.False(released.Result);
+            }
             sem.Dispose();
         }
 

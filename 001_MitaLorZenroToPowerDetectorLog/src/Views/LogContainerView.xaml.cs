@@ -139,7 +139,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
         private void ExportGraph()
         {
             var dialogService = ServiceLocator.Current.GetInstance<IDialogService>();
-            string file = dialogService.SaveFileDialog(FileExtensions.ImageFilter, FileExtensions.PngExtension, "Export Graph");
+            string file = dialogService.SaveFileDialog(FileExtensions.ImageFilter, null, "Export Graph");
             if (string.IsNullOrEmpty(file))
             {
                 return;

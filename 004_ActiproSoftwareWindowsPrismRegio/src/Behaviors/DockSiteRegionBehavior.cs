@@ -10,7 +10,7 @@ namespace ActiproSoftware.Windows.Prism.Regions.Behaviors {
 	/// <summary>
 	/// Joins a region to its DockSite: a window the DockSite makes for a region view is set up and
 	/// opened by the view's initializer; activating a window activates its view in the region and
-	/// deactivates the others, and activating a view activates its window; a window closed or
+	/// deactivates the others, and a view that becomes active has its window activated; a window closed or
 	/// unregistered has its view removed from the region.
 	/// </summary>
 	public class DockSiteRegionBehavior : RegionBehavior, IHostAwareRegionBehavior {
@@ -21,6 +21,7 @@ namespace ActiproSoftware.Windows.Prism.Regions.Behaviors {
 
 		private readonly Dictionary<object, DockingWindow> windows = new Dictionary<object, DockingWindow>();
 		private DockSite dockSite;
+		private object[] activeViews = new object[0];
 
 		public DependencyObject HostControl {
 			get {
@@ -37,7 +38,11 @@ namespace ActiproSoftware.Windows.Prism.Regions.Behaviors {
 			this.dockSite.WindowClosed += this.OnWindowClosedOrUnregistered;
 			this.dockSite.WindowUnregistered += this.OnWindowClosedOrUnregistered;
 			this.Region.ActiveViews.CollectionChanged += (s, e) => {
-				foreach (object view in this.Region.ActiveViews.ToArray()) {
+				// The views' collection raises a Reset, so the views that have just become active
+				// are those missing from the last snapshot; only their windows are activated.
+				object[] before = this.activeViews;
+				this.activeViews = this.Region.ActiveViews.ToArray();
+				foreach (object view in this.activeViews.Except(before)) {
 					DockingWindow window;
 					if (this.windows.TryGetValue(view, out window) && window.IsOpen)
 						window.Activate();

@@ -104,23 +104,10 @@ namespace VALRADOR.Data.IO
 				return;
 			}
 			int length = int.Parse (reader.GetAttribute ("length"), CultureInfo.InvariantCulture);
-			var bytes = new byte[length];
-			int read = 0;
-			if (!reader.IsEmptyElement) {
-				reader.ReadStartElement ();
-				int n;
-				while (read < length && (n = reader.ReadContentAsBase64 (bytes, read, length - read)) > 0) {
-					read += n;
-				}
-				while (reader.NodeType != XmlNodeType.EndElement) {
-					reader.Read ();
-				}
-				reader.ReadEndElement ();
-			} else {
-				reader.Read ();
-			}
-			if (read != length)
-				throw new IOException ("Trace data is shorter than its length");
+			// The element's text is the bytes in base64; reading it leaves the reader after </data>.
+			byte[] bytes = Convert.FromBase64String (reader.ReadElementContentAsString ());
+			if (bytes.Length != length)
+				throw new IOException ("Trace data does not have its length");
 			segment.SetData (bytes);
 		}
 

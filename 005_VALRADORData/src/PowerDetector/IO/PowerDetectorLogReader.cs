@@ -75,7 +75,11 @@ namespace VALRADOR.Data.PowerDetector.IO
                     });
                 }
             }
-            return new Log(samples, offset ?? Offset.Zero);
+            if (samples.Count == 0)
+            {
+                throw new InvalidDataException("No samples in the power detector log: " + filename);
+            }
+            return new Log(samples, offset.Value);
         }
     }
 }

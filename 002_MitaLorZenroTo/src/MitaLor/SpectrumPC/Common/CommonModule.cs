@@ -16,19 +16,21 @@ namespace MitaLor.SpectrumPC.Common
 	/// <summary>
 	/// Joins the common parts: the "Recent Files" submenu of the File menu, kept in the program's
 	/// settings and filled from AddFileToMostRecentlyUsedMenu events, whose items open their file
-	/// through FileOpenEvent; and HTML files in FileOpenEvent (the help pages), which go to the
-	/// system's program for them.
+	/// through FileOpenEvent (an error is shown as File > Open shows one); and HTML files in
+	/// FileOpenEvent (the help pages), which go to the system's program for them.
 	/// </summary>
 	public class CommonModule : IModule
 	{
 		private readonly IMenuService menuService;
 		private readonly IEventAggregator events;
+		private readonly IDialogService dialogs;
 		private readonly MostRecentlyUsedMenuService recentFiles = new MostRecentlyUsedMenuService();
 
-		public CommonModule(IMenuService menuService, IEventAggregator events)
+		public CommonModule(IMenuService menuService, IEventAggregator events, IDialogService dialogs)
 		{
 			this.menuService = menuService;
 			this.events = events;
+			this.dialogs = dialogs;
 		}
 
 		public void Initialize()
@@ -47,7 +49,11 @@ namespace MitaLor.SpectrumPC.Common
 			string file = recentFiles.GetFilenameFromNodeAndRemoveIfFileDoesNotExist(node);
 			if (file != null)
 			{
-				events.GetEvent<FileOpenEvent>().Publish(new FileOpenEventArgs(new[] { file }));
+				var args = new FileOpenEventArgs(new[] { file });
+				events.GetEvent<FileOpenEvent>().Publish(args);
+				FileNoticationMessage err = args.Errors.FirstOrDefault();
+				if (err != null)
+					dialogs.ShowException(string.Format("There was a problem opening the file \"{0}\":\n\n{1}", Path.GetFileName(err.File), err.Error), DialogImage.Warning);
 			}
 		}
 
