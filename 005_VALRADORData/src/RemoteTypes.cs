@@ -8,9 +8,7 @@ namespace VALRADOR.Data
 	/// </summary>
 	public enum RemoteProductType
 	{
-		Unknown,
-		OscorBlue,
-		OscorGreen
+		Unknown
 	}
 
 	/// <summary>
@@ -19,8 +17,7 @@ namespace VALRADOR.Data
 	[Flags]
 	public enum RemoteProtocolSupport
 	{
-		None = 0,
-		Rrcp = 1
+		None = 0
 	}
 
 	/// <summary>

@@ -155,10 +155,6 @@ namespace Microsoft.Practices.Prism.Commands
 
         public void RegisterCommand(ICommand command)
         {
-            if (command == this)
-            {
-                throw new ArgumentException("A composite command cannot register itself.");
-            }
             lock (commands)
             {
                 if (commands.Contains(command))

@@ -27,10 +27,6 @@ namespace Microsoft.Practices.Prism.Modularity
 
         public ModuleCatalog AddModule(Type moduleType)
         {
-            if (!typeof(IModule).IsAssignableFrom(moduleType))
-            {
-                throw new ArgumentException(moduleType + " is not an IModule.", "moduleType");
-            }
             modules.Add(moduleType);
             return this;
         }

@@ -78,15 +78,8 @@ namespace Microsoft.Practices.Prism.Regions.Behaviors
     {
         public IRegion Region { get; set; }
 
-        public bool IsAttached { get; private set; }
-
         public void Attach()
         {
-            if (Region == null)
-            {
-                throw new InvalidOperationException("The behaviour has no region.");
-            }
-            IsAttached = true;
             OnAttach();
         }
 

@@ -82,7 +82,6 @@ namespace ZenroTo.Tests {
             // A point at z = 1 ends up at y = 2 * 1 + 5 after the rotation maps z onto y.
             SlimDX.Matrix m = model.Transform;
             Assert.Equal(7, m.M31 * 0 + m.M32 * 1 + m.M42, 4);
-            Assert.NotNull(new D3DGraph3DCursor());
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace ZenroTo.Tests {
             return null;
         }
 
-        /// <summary>Runs the operation on the calling thread, without a window.</summary>
+        /// <summary>Throws: tests show no progress window.</summary>
         public ProgressDialogResult ExecuteProgressDialog(string caption, string label, Action<ProgressDialogContext> operation, ProgressDialogSettings settings) {
             throw new NotSupportedException("No progress window in tests.");
         }

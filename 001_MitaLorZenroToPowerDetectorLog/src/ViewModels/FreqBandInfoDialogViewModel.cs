@@ -26,7 +26,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 		private string fccPartNumDescription;
 		private double frequency;
 		/// <summary>
-		/// Starts as Itu2, then takes the stored setting in the constructor.
+		/// Starts as Region2, then takes the stored setting in the constructor.
 		/// </summary>
 		private ItuRegion ituRegion = ItuRegion.Region2;
 		private string frequencyString;

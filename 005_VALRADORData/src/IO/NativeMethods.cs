@@ -16,22 +16,14 @@ namespace VALRADOR.Data.IO {
             IntPtr data);
 
         internal enum CopyProgressResult : uint {
-            ProgressContinue = 0,
-            ProgressCancel = 1,
-            ProgressStop = 2,
-            ProgressQuiet = 3
+            ProgressContinue = 0
         }
 
         internal enum CopyProgressCallbackReason : uint {
-            ChunkFinished = 0,
-            StreamSwitch = 1
         }
 
         [Flags]
         internal enum CopyFileFlags : uint {
-            FailIfExists = 0x1,
-            Restartable = 0x2,
-            OpenSourceForWrite = 0x4,
             AllowDecryptedDestination = 0x8
         }
 

@@ -125,15 +125,4 @@ namespace VALRADOR.Data.IO
 			reader.ReadEndElement ();
 		}
 	}
-
-	/// <summary>
-	/// Reads a plain trace written by TraceWriter.
-	/// </summary>
-	public class TraceReader : TraceReaderBase<Trace>
-	{
-		public TraceReader (XmlReader reader)
-			: base (reader)
-		{
-		}
-	}
 }

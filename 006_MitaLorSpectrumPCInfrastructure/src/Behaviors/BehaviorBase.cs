@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 
 namespace VALRADOR.Expression.Behaviors
@@ -13,10 +12,6 @@ namespace VALRADOR.Expression.Behaviors
 
         public void Attach(T associatedObject)
         {
-            if (AssociatedObject != null)
-            {
-                throw new InvalidOperationException("The behaviour is already attached.");
-            }
             AssociatedObject = associatedObject;
             Initialize();
         }
