@@ -6,7 +6,7 @@ namespace VALRADOR.Data
 {
 	/// <summary>
 	/// A site project: a folder with its .site file, the sweeps made there, its locations and the
-	/// remote devices used. Changes mark it dirty until it is saved.
+	/// remote devices used. Changes mark it dirty.
 	/// </summary>
 	public class Site : GuidObject, IDirtyObject
 	{
