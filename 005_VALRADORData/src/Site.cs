@@ -6,10 +6,11 @@ namespace VALRADOR.Data
 {
 	/// <summary>
 	/// A site project: a folder with its .site file, the sweeps made there, its locations and the
-	/// remote devices used. Changes mark it dirty.
+	/// remote devices used. Changes mark it dirty until it is saved.
 	/// </summary>
 	public class Site : GuidObject, IDirtyObject
 	{
+		private readonly ISiteFileService fileService;
 		private readonly List<Sweep> sweeps = new List<Sweep> ();
 		private readonly List<RemoteDevice> remoteDevices = new List<RemoteDevice> ();
 		private bool isDirty;
@@ -24,6 +25,7 @@ namespace VALRADOR.Data
 		{
 			Name = name;
 			FilePath = filePath;
+			this.fileService = fileService;
 			RootLocation = new Location (name, Guid.NewGuid (), true);
 		}
 
@@ -53,6 +55,29 @@ namespace VALRADOR.Data
 					DirtyChanged?.Invoke (this, EventArgs.Empty);
 				}
 			}
+		}
+
+		/// <summary>Creates a sweep folder and file in the site and adds the sweep.</summary>
+		public Sweep CreateSweep (string name)
+		{
+			Sweep sweep = fileService.CreateSweep (name);
+			InternalAddSweeps (new[] { sweep });
+			return sweep;
+		}
+
+		/// <summary>Deletes the sweep's folder and removes the sweep from the site.</summary>
+		public void DeleteSweep (Sweep sweep)
+		{
+			fileService.DeleteSweep (sweep);
+			sweeps.Remove (sweep);
+			IsDirty = true;
+		}
+
+		/// <summary>Writes the site file and every changed sweep.</summary>
+		public void Save ()
+		{
+			fileService.Save ();
+			IsDirty = false;
 		}
 
 		public void AddRemoteDevice (RemoteDevice device)

@@ -73,5 +73,20 @@ namespace VALRADOR.Data
 			fileService.Load ();
 			IsDirty = false;
 		}
+
+		/// <summary>Moves the sweep's folder and file to the new name; the site must be saved to keep it.</summary>
+		public void Rename (string newName)
+		{
+			string newFile = fileService.Rename (newName);
+			FilePath = Path.Combine (newName, Path.GetFileName (newFile));
+			Name = newName;
+			Site.IsDirty = true;
+		}
+
+		/// <summary>Copies a file into the sweep's folder (Windows only: CopyFileEx).</summary>
+		public bool CopyFileToSweep (string existingFile, string sweepFilePath, SweepCopyProgressRoutine progressRoutine, ref bool cancel)
+		{
+			return fileService.CopyFileToSweep (existingFile, sweepFilePath, progressRoutine, ref cancel);
+		}
 	}
 }

@@ -31,10 +31,6 @@ namespace Microsoft.Practices.Prism.Commands
 
         public DelegateCommand(Action execute, Func<bool> canExecute)
         {
-            if (execute == null)
-            {
-                throw new ArgumentNullException("execute");
-            }
             this.execute = execute;
             this.canExecute = canExecute;
         }
@@ -95,10 +91,6 @@ namespace Microsoft.Practices.Prism.Commands
 
         public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
         {
-            if (execute == null)
-            {
-                throw new ArgumentNullException("execute");
-            }
             this.execute = execute;
             this.canExecute = canExecute;
         }

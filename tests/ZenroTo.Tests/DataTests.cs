@@ -125,6 +125,39 @@ namespace ZenroTo.Tests {
             Assert.Null(database.Find(100e6, ItuRegion.Region1).FccPartNumDescription);
         }
 
+        [Fact]
+        public void SiteSavesAndOpensWithItsSweepsAndLocations() {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Site site = SiteFileService.CreateSite("Office", folder);
+            var room = new Location("Room 1", Guid.NewGuid(), false);
+            room.Locations.Add(new Location("Desk", Guid.NewGuid(), true));
+            site.RootLocation.Locations.Add(room);
+            Sweep first = site.CreateSweep("Monday");
+            first.Data.Add(new DataFile("scan.tracex", "", SiteDataType.Trace, Guid.NewGuid()) { Location = room.Locations[0] });
+            Sweep second = site.CreateSweep("Tuesday");
+            site.Save();
+            Assert.False(site.IsDirty);
+
+            Site opened = SiteFileService.OpenSite(site.FilePath);
+            Assert.Equal(new[] { "Monday", "Tuesday" }, opened.Sweeps.Select(x => x.Name));
+            Assert.Equal("Desk", opened.RootLocation.Locations.Single().Locations.Single().Name);
+            DataFile data = opened.Sweeps.First().Data.Single();
+            Assert.Equal(SiteDataType.Trace, data.DataType);
+            Assert.Equal("Desk", data.Location.Name);
+            Assert.False(opened.IsDirty);
+
+            Sweep monday = opened.Sweeps.First();
+            monday.Rename("Wednesday");
+            opened.DeleteSweep(opened.Sweeps.Last());
+            opened.Save();
+            Assert.False(Directory.Exists(Path.Combine(folder, "Office", "Tuesday")));
+            Assert.True(File.Exists(Path.Combine(folder, "Office", "Wednesday", "Wednesday.sweep")));
+            Site again = SiteFileService.OpenSite(site.FilePath);
+            Assert.Equal("Wednesday", again.Sweeps.Single().Name);
+            Assert.Single(again.Sweeps.Single().Data);
+            Assert.Throws<ArgumentException>(() => again.CreateSweep("Wednesday"));
+        }
+
         private static byte[] Bytes(TraceSegment segment) {
             var bytes = new byte[segment.Length];
             Marshal.Copy(segment.Data, bytes, 0, bytes.Length);
