@@ -133,11 +133,41 @@ namespace ZenroTo.Tests {
         }
 
         [Fact]
-        public void FftPlotPeakSearchStaysInsideItsBuffer() {
+        public void AnOverlappedAnalysisKeepsOnlyTheNewerResults() {
+            List<Sample> samples = ReadTestLog().GetSamples();
+            List<Sample> firstHalf = samples.Take(100).ToList();
+            var peaks = new LogPeakDetection();
+            var intervals = new PeakIntervalAnalysis();
+            var fft = new FftAnalysis();
+            AutoResetEvent fftDone = null;
+            HeldContext older = HeldContext.Start(() => {
+                peaks.AnalyzeData(samples);
+                intervals.AnalyzeData(samples, -40);
+                fft.AnalyzeData(samples);
+            });
+            HeldContext newer = HeldContext.Start(() => {
+                peaks.AnalyzeDataWithinRange(samples, 90, 50);
+                intervals.AnalyzeDataWithinRange(samples, 0, 60, -40);
+                fftDone = fft.AnalyzeData(firstHalf);
+            });
+            // The newer analyses finish first; the older ones, finishing after them, must not replace their results.
+            newer.RunUntil(() => peaks.Results != null && intervals.Results != null && fft.Results != null);
+            older.RunAll();
+            Assert.Equal(new[] { 100, 130 }, peaks.Results);
+            Assert.Equal(2, intervals.Results.PulseStartIndexes.Count);
+            Assert.Equal(48, fft.Results.FftBins.Length);
+            Assert.True(fftDone.WaitOne(0));
+        }
+
+        [Fact]
+        public void PlotPeakSearchesStayInsideTheirData() {
             var plot = new FftDataPlot { DataBuffer = new[] { 1.0, 5.0, 3.0 } };
             Assert.Equal(5, plot.PeakYOverRange(0, 10, out double location));
             Assert.Equal(1, location);
             Assert.True(double.IsNaN(plot.PeakYOverRange(3, 5, out location)));
+
+            var logPlot = new PowerDetectorPlot { TimeConverter = new TimeAxisConverter(Start.WithOffset(Offset.Zero), Duration.FromSeconds(1)) };
+            Assert.Equal(double.MinValue, logPlot.PeakYOverRange(0, 10, out location));
         }
 
         [Fact]

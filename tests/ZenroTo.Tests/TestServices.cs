@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Threading;
 using CommonServiceLocator;
 using VALRADOR.Windows.Controls;
 using VALRADOR.Windows.MVVM;
@@ -79,6 +81,55 @@ namespace ZenroTo.Tests {
         /// <summary>Throws: tests show no progress window.</summary>
         public ProgressDialogResult ExecuteProgressDialog(string caption, string label, Action<ProgressDialogContext> operation, ProgressDialogSettings settings) {
             throw new NotSupportedException("No progress window in tests.");
+        }
+    }
+
+    /// <summary>Holds the continuations posted to it until the test runs them, as a window's dispatcher does.</summary>
+    public class HeldContext : SynchronizationContext {
+        private readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+
+        public override void Post(SendOrPostCallback d, object state) {
+            posted.Add(() => d(state));
+        }
+
+        /// <summary>Makes the calls of start from this context, as the program makes them from its dispatcher.</summary>
+        public static HeldContext Start(Action start) {
+            var context = new HeldContext();
+            SynchronizationContext previous = Current;
+            SetSynchronizationContext(context);
+            try {
+                start();
+            } finally {
+                SetSynchronizationContext(previous);
+            }
+            return context;
+        }
+
+        /// <summary>Runs the posted continuations as they come until done holds.</summary>
+        public void RunUntil(Func<bool> done) {
+            while (!done()) {
+                Assert.True(Run(10000));
+            }
+        }
+
+        /// <summary>Runs the posted continuations until none has come for two seconds.</summary>
+        public void RunAll() {
+            while (Run(2000)) {
+            }
+        }
+
+        private bool Run(int timeoutMilliseconds) {
+            if (!posted.TryTake(out Action next, timeoutMilliseconds)) {
+                return false;
+            }
+            SynchronizationContext previous = Current;
+            SetSynchronizationContext(this);
+            try {
+                next();
+            } finally {
+                SetSynchronizationContext(previous);
+            }
+            return true;
         }
     }
 }

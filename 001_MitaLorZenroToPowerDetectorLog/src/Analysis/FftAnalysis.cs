@@ -15,6 +15,8 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     {
         FftResults results;
         readonly object resultsLock = new object();
+        // Numbers the analyses started, so that only the newest one sets the results and signals.
+        int analysisCount;
 
         public FftResults Results
         {
@@ -58,7 +60,12 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
 
         async void AnalyzeAsync(List<Sample> data, AutoResetEvent doneEvent)
         {
-            Results = await PerformAnalysisAsync(data);
+            var analysis = Interlocked.Increment(ref analysisCount);
+            var analysisResults = await PerformAnalysisAsync(data);
+            // An analysis that a newer one has overtaken drops its stale results.
+            if (analysis != Volatile.Read(ref analysisCount))
+                return;
+            Results = analysisResults;
 
             try
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using VALRADOR.Data.PowerDetector;
 using NodaTime;
@@ -20,6 +21,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     /// starts.
     /// </summary>
     List<int> results;
+
+    /// <summary>
+    /// Numbers the analyses started, so that only the newest one sets the <see cref="Results"/>.
+    /// </summary>
+    int analysisCount;
 
     #endregion
 
@@ -108,9 +114,9 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     public void AnalyzeDataWithinRange(List<Sample> data, int startIndex, int count)
     {
       startIndex = Math.Max(0, startIndex);
-      // The count is capped only at the list size, not at the samples remaining after startIndex.
-      // The filter in the analysis still drops indexes at or past data.Count.
-      count      = Math.Min(count, data.Count);
+      // The count is capped to the samples remaining after startIndex, so the peak separation
+      // follows the samples actually analysed.
+      count      = Math.Min(count, data.Count - startIndex);
 
       Results = null;
       AnalyzeAsync(data, startIndex, count);
@@ -124,10 +130,13 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     /// <param name="count">The count or number of samples to include in the analysis.</param>
     private async void AnalyzeAsync(List<Sample> data, int startIndex, int count)
     {
+      var analysis = Interlocked.Increment(ref analysisCount);
       var analysisResults = await PerformAnalysisAsync(data, startIndex, count);
 
-      // This runs after the await, on the context captured when AnalyzeAsync was called.
-      Results = analysisResults;
+      // This runs after the await, on the context captured when AnalyzeAsync was called. An
+      // analysis that a newer one has overtaken drops its stale results.
+      if (analysis == Volatile.Read(ref analysisCount))
+        Results = analysisResults;
     }
 
     /// <summary>
@@ -195,7 +204,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
       // If we didn't find any samples that exceed the threshold then no
       // peak is to be found.
       if (sampleAndIndexList.Count == 0)
-        return null;
+        return new List<int>();
 
       // Go through all the above threshold samples and remove those that are less than minSeparationBetweenPeaks away.
       // This will allow the sorted list of above threshold samples to make it easier to find the peaks in the data.

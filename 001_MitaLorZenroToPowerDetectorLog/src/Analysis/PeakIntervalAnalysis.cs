@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using VALRADOR.Data.PowerDetector;
 using NodaTime;
@@ -18,6 +19,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     /// threshold.
     /// </summary>
     private PeakIntervalResults results;
+
+    /// <summary>
+    /// Numbers the analyses started, so that only the newest one sets the <see cref="Results"/>.
+    /// </summary>
+    private int analysisCount;
 
     public PeakIntervalResults Results 
     {
@@ -104,9 +110,12 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     /// <param name="thresholdDbm">The threshold above which a pulse is determined to occur.</param>
     private async void AnalyzeAsync(List<Sample> data, int startIndex, int count, float thresholdDbm)
     {            
+      var analysis = Interlocked.Increment(ref analysisCount);
       var analysisResults = await PerformAnalysisAsync(data, startIndex, count, thresholdDbm);
 
-      Results = analysisResults;
+      // An analysis that a newer one has overtaken drops its stale results.
+      if (analysis == Volatile.Read(ref analysisCount))
+        Results = analysisResults;
     }
 
     /// <summary>

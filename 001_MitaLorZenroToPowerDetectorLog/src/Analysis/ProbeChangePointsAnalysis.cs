@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using NodaTime;
 using System.Diagnostics;
@@ -15,6 +16,8 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
     public class ProbeChangePointsAnalysis : IProbeChangePointsAnalysis
     {
         private List<int> results;
+        // Numbers the analyses started, so that only the newest one sets the results.
+        private int analysisCount;
         public List<int> Results
         {
             get { return results; }
@@ -37,7 +40,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
         /// </summary>
         private async void AnalyzeAsync(List<Sample> data)
         {
-            Results = await PerformAnalysisAsync(data);
+            var analysis = Interlocked.Increment(ref analysisCount);
+            var analysisResults = await PerformAnalysisAsync(data);
+            // An analysis that a newer one has overtaken drops its stale results.
+            if (analysis == Volatile.Read(ref analysisCount))
+                Results = analysisResults;
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
 		{
 			xAxisLocationOfPeak = float.NaN;
 
-			if(TimeConverter == null)
+			if(TimeConverter == null || Log == null)
 			{
 				return double.MinValue;
 			}

@@ -229,9 +229,8 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 
 		private bool IsCopyToClipboardAvailable()
 		{
-			// Copying needs a found band. bandId stays set after a zero or NaN frequency clears
-			// the fields, and the command is never asked to re-query, so the button state can lag
-			// behind the lookup.
+			// Copying needs a found band. The command is never asked to re-query, so the button
+			// state can lag behind the lookup.
 			return bandId != null;
 		}
 
@@ -262,6 +261,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 			// Zero and NaN mean no frequency: the fields are cleared with no lookup.
 			if (Frequency.IsEffectivelyZero() || double.IsNaN(Frequency))
 			{
+				bandId = null;
 				ClearBandInfo();
 				return;
 			}

@@ -480,6 +480,8 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
             min = min - 3;
             float range = max - min;
             float center = min + range / 2;
+            // As for the x span, the previous log's limits are cleared before the new span is set.
+            this.DxSurface.YSpan.ResetLimits();
             this.DxSurface.YSpan.SetSpan(center, range);
             this.DxSurface.YSpan.SetLimits(min, max, range - 1, range + 1);
 
@@ -493,18 +495,23 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
             System.Windows.Point pos = this.WfhostGraph.TranslatePoint(new System.Windows.Point(0, 0), this.graphLayout);
             var visual = new DrawingVisual();
             Bitmap bitmap = null;
+            BitmapSource imageSource;
             using (CapturedFrame capture = this.DxSurface.CaptureFrame())
             {
                 using (System.IO.Stream stream = capture.GetStream())
                 {
-                    bitmap = (Bitmap)Image.FromStream(stream);
+                    // The decoded bitmap reads from the stream, so it is used and disposed while
+                    // the stream is open.
+                    using (bitmap = (Bitmap)Image.FromStream(stream))
+                    {
+                        // GetHbitmap creates a GDI object that the garbage collector does not
+                        // release, so it is deleted by hand once the BitmapSource has been built.
+                        IntPtr hBitmap = bitmap.GetHbitmap();
+                        imageSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        LogGraphView.DeleteObject(hBitmap);
+                    }
                 }
             }
-            // GetHbitmap creates a GDI object that the garbage collector does not release, so it
-            // is deleted by hand once the BitmapSource has been built from it.
-            IntPtr hBitmap = bitmap.GetHbitmap();
-            BitmapSource imageSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            LogGraphView.DeleteObject(hBitmap);
             using (DrawingContext dc = visual.RenderOpen())
             {
                 dc.DrawImage(imageSource, new Rect(pos, new System.Windows.Size(this.WfhostGraph.ActualWidth, this.WfhostGraph.ActualHeight)));

@@ -19,11 +19,13 @@ namespace MitaLor.ZenroTo.Views
 				string filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				filename = Path.GetFullPath(Path.Combine(filename + @"\License.rtf"));
 
-				FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-				FlowDocument doc = new FlowDocument();
-				TextRange range = new TextRange(doc.ContentStart, doc.ContentEnd);
-				range.Load(fs, DataFormats.Rtf);
-				EULA.Document = doc;
+				using (FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+				{
+					FlowDocument doc = new FlowDocument();
+					TextRange range = new TextRange(doc.ContentStart, doc.ContentEnd);
+					range.Load(fs, DataFormats.Rtf);
+					EULA.Document = doc;
+				}
 			}
 			catch
 			{
