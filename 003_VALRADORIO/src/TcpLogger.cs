@@ -34,7 +34,8 @@ namespace VALRADOR.IO {
             this.writer = new StreamWriter(this.stream);
             // Not flushed here; this line goes out with the first flush after a message.
             this.writer.WriteLine("Starting log.");
-            new Thread(new ThreadStart(this.runLoggerThread)).Start();
+            // A background thread, so that a logger left undisposed does not keep the program running.
+            new Thread(new ThreadStart(this.runLoggerThread)) { IsBackground = true }.Start();
         }
 
         public void LogMessage(string msg) {

@@ -29,7 +29,8 @@ namespace VALRADOR.IO {
             using (var sw = new StreamWriter(fileName, false)) {
                 sw.WriteLine("Starting log.");
             }
-            new Thread(new ThreadStart(this.runLoggerThread)).Start();
+            // A background thread, so that a logger left undisposed does not keep the program running.
+            new Thread(new ThreadStart(this.runLoggerThread)) { IsBackground = true }.Start();
         }
 
         public void LogMessage(string msg) {

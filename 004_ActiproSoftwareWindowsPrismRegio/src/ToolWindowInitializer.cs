@@ -117,7 +117,7 @@ namespace ActiproSoftware.Windows.Prism.Regions {
 			if ((this.IsInitiallyAutoHidden) && (toolWindow.CanAutoHideResolved))
 				toolWindow.AutoHide();
 			else
-				toolWindow.Dock();
+				toolWindow.Float();
 		}
 
 		#endregion

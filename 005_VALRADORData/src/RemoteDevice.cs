@@ -63,6 +63,12 @@ namespace VALRADOR.Data
 		}
 
 		private IPAddress ipAddress;
+		/// <summary>
+		/// IPAddress has no default constructor and an IPv4 address has no scope id, so XML and JSON
+		/// save the address as text, through <see cref="IPAddressText"/>.
+		/// </summary>
+		[XmlIgnore]
+		[JsonIgnore]
 		public IPAddress IPAddress
 		{
 			get { return ipAddress; }
@@ -73,6 +79,14 @@ namespace VALRADOR.Data
 				ipAddress = value;
 				OnPropertyChanged("IPAddress");
 			}
+		}
+
+		[XmlElement("IPAddress")]
+		[JsonProperty("IPAddress")]
+		public string IPAddressText
+		{
+			get { return ipAddress == null ? null : ipAddress.ToString(); }
+			set { IPAddress = value == null ? null : IPAddress.Parse(value); }
 		}
 
 		private ushort rrcpPortNumber;

@@ -1,8 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Xml;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
 using VALRADOR.Data;
 using VALRADOR.Data.BandId;
 using VALRADOR.Data.IO;
@@ -102,13 +106,23 @@ namespace ZenroTo.Tests {
             Assert.Null(old.Comments);
             Assert.Null(old.NumTimesSeen);
 
-            signal.Amplitude = -40;
+            signal.Amplitude = -40.5;
+            signal.Comments = "bug, in the wall";
             Assert.True(list.IsDirty);
             list.Signals.Add(old);
-            list.Save();
+            // A machine whose culture writes a decimal comma and no AM/PM saves the same file.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                list.Save();
+            } finally {
+                CultureInfo.CurrentCulture = culture;
+            }
             var reloaded = new Oscor2SignalList(v110).Signals.Cast<Oscor2Signal>().ToList();
-            Assert.Equal(new[] { -40.0, -60.0 }, reloaded.Select(x => x.Amplitude));
+            Assert.Equal(new[] { -40.5, -60.0 }, reloaded.Select(x => x.Amplitude));
+            Assert.Equal(new DateTime(2024, 3, 5, 14, 3, 4), reloaded[0].Timestamp);
             Assert.Equal(new DateTime(2024, 3, 6), reloaded[0].LastTimeSeen);
+            Assert.Equal("bug; in the wall", reloaded[0].Comments);
         }
 
         [Fact]
@@ -135,6 +149,7 @@ namespace ZenroTo.Tests {
             Sweep first = site.CreateSweep("Monday");
             first.Data.Add(new DataFile("scan.tracex", "", SiteDataType.Trace, Guid.NewGuid()) { Location = room.Locations[0] });
             Sweep second = site.CreateSweep("Tuesday");
+            site.AddRemoteDevice(new RemoteDevice { IPAddress = IPAddress.Loopback, RrcpPortNumber = 5000, UniqueId = "A1" });
             site.Save();
             Assert.False(site.IsDirty);
 
@@ -156,6 +171,14 @@ namespace ZenroTo.Tests {
             Assert.Equal("Wednesday", again.Sweeps.Single().Name);
             Assert.Single(again.Sweeps.Single().Data);
             Assert.Throws<ArgumentException>(() => again.CreateSweep("Wednesday"));
+            Assert.Equal(IPAddress.Loopback, again.RemoteDevices.Single().IPAddress);
+
+            // The site's remote device also saves on its own, as XML and as JSON.
+            var xml = new StringWriter();
+            new XmlSerializer(typeof(RemoteDevice)).Serialize(xml, again.RemoteDevices.Single());
+            var fromXml = (RemoteDevice)new XmlSerializer(typeof(RemoteDevice)).Deserialize(new StringReader(xml.ToString()));
+            Assert.Equal(IPAddress.Loopback, fromXml.IPAddress);
+            Assert.Equal(IPAddress.Loopback, JsonConvert.DeserializeObject<RemoteDevice>(JsonConvert.SerializeObject(fromXml)).IPAddress);
         }
 
         private static byte[] Bytes(TraceSegment segment) {

@@ -1411,7 +1411,7 @@ namespace VALRADOR.Data.BandId
             {932E6, 935E6, 211 },//Public Mobile (22)
             {935E6, 940E6, 200 },//Private Land Mobile (90)
             {940E6, 941E6, 222 },//Personal Communications (24)
-            {941E6, 6E7, 211 },//Public Mobile (22)
+            {941E6, 960E6, 211 },//Public Mobile (22)
             {941E6, 960E6, 224 },//Aural Broadcast Auxiliary (74E)
             {960E6, 1.215E9, 201 },//Aviation (87)
             {1.24E9, 1.3E9, 205 },//Amateur Radio (97)

@@ -27,7 +27,7 @@ namespace VALRADOR.Data.IO
 		public static FileVersion FromString (string versionString)
 		{		
 			// A null string makes IsMatch throw ArgumentNullException.
-			var r = new Regex ("\\d+\\.\\d+\\.\\d+");
+			var r = new Regex ("^\\d+\\.\\d+\\.\\d+$");
 			if (!r.IsMatch (versionString))
 				throw new InvalidOperationException ();
 

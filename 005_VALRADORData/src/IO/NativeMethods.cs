@@ -16,7 +16,8 @@ namespace VALRADOR.Data.IO {
             IntPtr data);
 
         internal enum CopyProgressResult : uint {
-            ProgressContinue = 0
+            ProgressContinue = 0,
+            ProgressCancel = 1
         }
 
         internal enum CopyProgressCallbackReason : uint {
@@ -34,7 +35,7 @@ namespace VALRADOR.Data.IO {
             string newFileName,
             CopyProgressRoutine progressRoutine,
             IntPtr data,
-            ref bool cancel,
+            IntPtr cancel,
             CopyFileFlags copyFlags);
     }
 }

@@ -31,11 +31,9 @@ namespace VALRADOR.Data.IO {
             string siteDir = Path.GetDirectoryName(Context.FilePath);
             string pathToSaveLocation = Path.Combine(siteDir, sweepFilePath);
 
-            // A null routine is passed through to CopyFileEx, which then copies without callbacks.
-            NativeMethods.CopyProgressRoutine cpr = null;
-
-            if (progressRoutine != null) {
-                cpr =
+            // The routine is always passed: CopyFileEx hands it the address of the caller's cancel
+            // flag as its data, and the copy stops once another thread sets the flag.
+            NativeMethods.CopyProgressRoutine cpr =
                     (totalFileSize,
                     totalBytesTransferred,
                     streamSize,
@@ -47,22 +45,26 @@ namespace VALRADOR.Data.IO {
                      data) => {
                          // Reports bytes copied so far against the total file size; the
                          // stream-level values are not used.
-                         progressRoutine(totalBytesTransferred, totalFileSize);
-                         // Always continues; cancelling is done through the cancel flag, not
-                         // through this result.
-                         return NativeMethods.CopyProgressResult.ProgressContinue;
+                         if (progressRoutine != null) {
+                             progressRoutine(totalBytesTransferred, totalFileSize);
+                         }
+                         return Marshal.ReadByte(data) != 0 ? NativeMethods.CopyProgressResult.ProgressCancel : NativeMethods.CopyProgressResult.ProgressContinue;
                      };
-            }
 
-            // CopyFileEx reads the cancel flag while copying, so setting it from another thread
-            // stops the copy.
-            if (NativeMethods.CopyFileEx(
-                existingFile, 
-                pathToSaveLocation, 
-                cpr, 
-                IntPtr.Zero, 
-                ref cancel, 
-                NativeMethods.CopyFileFlags.AllowDecryptedDestination) == false) {
+            bool copied;
+            unsafe {
+                // The flag is pinned so that its address stays valid while the copy runs.
+                fixed (bool* cancelFlag = &cancel) {
+                    copied = NativeMethods.CopyFileEx(
+                        existingFile, 
+                        pathToSaveLocation, 
+                        cpr, 
+                        (IntPtr)cancelFlag, 
+                        IntPtr.Zero, 
+                        NativeMethods.CopyFileFlags.AllowDecryptedDestination);
+                }
+            }
+            if (copied == false) {
                 int lastWin32Error = Marshal.GetLastWin32Error();
                 // A cancelled copy returns false instead of throwing; any other failure becomes a
                 // Win32Exception.

@@ -339,16 +339,16 @@ namespace MitaLor.SpectrumPC.Infrastructure.Views
 
         bool CanFloat()
         {
-            // DockingWindow is read without a null check, so this assumes Initialize has already
-            // run. Floating is offered only from the tabbed or docked states.
-            return DockingWindow.State == DockingWindowState.Tabbed || DockingWindow.State == DockingWindowState.Docked;
+            // Nothing is offered before Initialize has assigned the window. Floating is offered only
+            // from the tabbed or docked states.
+            return DockingWindow != null && (DockingWindow.State == DockingWindowState.Tabbed || DockingWindow.State == DockingWindowState.Docked);
         }
 
         bool CanDock()
         {
-            // Like CanFloat, this assumes Initialize has run. Docking is offered only while the
-            // window floats.
-            return DockingWindow.State == DockingWindowState.Floating;
+            // Like CanFloat, this needs the window from Initialize. Docking is offered only while
+            // the window floats.
+            return DockingWindow != null && DockingWindow.State == DockingWindowState.Floating;
         }
 
         void FloatCommand()
@@ -393,10 +393,10 @@ namespace MitaLor.SpectrumPC.Infrastructure.Views
         protected virtual void OnClosing(CancelEventArgs e)
         {
             IRemovable removable = (this.DataContext as IRemovable);
-            if (removable != null)
+            if (removable != null && !e.Cancel)
             {
-                // The view model's answer replaces any cancel value already set. Closing handlers
-                // run after it and can still change the result.
+                // A close cancelled earlier keeps its view model. Closing handlers run after it and
+                // can still change the result.
                 e.Cancel = !removable.Remove();
             }
 

@@ -259,32 +259,35 @@ namespace VALRADOR.Data.IO.OSCORII {
             string formattedString;
             if (signal != null) {
                 // Rounds frequency and bandwidth to whole numbers and amplitude to one decimal, so
-                // precision is lost on save, e.g. 101.7 becomes 102. The current culture formats
-                // numbers and dates, unlike the en-US parser.
+                // precision is lost on save, e.g. 101.7 becomes 102. Numbers and dates are written
+                // in en-US, as the parser reads them, and a comment's commas and tabs, which
+                // separate the fields, are replaced.
                 formattedString = string.Format(
+                    OscorCultureInfo,
                     "{0:0},{1:0.0},{2:0},{3},{4},{5},{6},{7},{8}",
                     signal.Frequency,
                     signal.Amplitude,
                     signal.Bandwidth,
-                    signal.Timestamp.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt"),
+                    signal.Timestamp.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt", OscorCultureInfo),
                     signal.Threat,
                     signal.Locale,
-                    signal.Comments,
-                    signal.LastTimeSeen == null ? string.Empty : signal.LastTimeSeen.Value.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt"),
+                    signal.Comments?.Replace(',', ';').Replace('\t', ' '),
+                    signal.LastTimeSeen == null ? string.Empty : signal.LastTimeSeen.Value.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt", OscorCultureInfo),
                     signal.NumTimesSeen == null ? string.Empty : signal.NumTimesSeen.Value.ToString("G", OscorCultureInfo));
             } else {
                 // Signals of other types are written as Unknown threat and locale so the line
                 // still has nine fields.
                 formattedString = string.Format(
+                    OscorCultureInfo,
                     "{0:0},{1:0.0},{2:0},{3},{4},{5},{6},{7},{8}",
                     s.Frequency,
                     s.Amplitude,
                     s.Bandwidth,
-                    s.Timestamp.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt"),
+                    s.Timestamp.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt", OscorCultureInfo),
                     Oscor2Signal.ThreatLevel.Unknown,
                     Oscor2Signal.SignalLocale.Unknown,
-                    s.Comments,
-                    s.LastTimeSeen == null ? string.Empty : s.LastTimeSeen.Value.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt"),
+                    s.Comments?.Replace(',', ';').Replace('\t', ' '),
+                    s.LastTimeSeen == null ? string.Empty : s.LastTimeSeen.Value.ToString("M\\/d\\/yyyy h\\:mm\\:ss tt", OscorCultureInfo),
                     s.NumTimesSeen == null ? string.Empty : s.NumTimesSeen.Value.ToString("G", OscorCultureInfo));
             }
 
