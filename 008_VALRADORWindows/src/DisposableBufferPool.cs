@@ -225,8 +225,9 @@ namespace VALRADOR.Windows {
         /// if this instance is finalizing.</param>
         protected virtual void Dispose(bool disposing) {
             // This unlocked check is a fast path. The flag is checked again under the lock,
-            // because two threads may pass this one together.
-            if (disposed) {
+            // because two threads may pass this one together. A pool whose constructor threw has
+            // no list to lock, and nothing to dispose.
+            if (disposed || buffers == null) {
                 return;
             }
             lock (buffers) {

@@ -12,14 +12,14 @@ namespace VALRADOR.Windows
 	}
 
 	/// <summary>
-	/// Offsets follow the native layout: a 4-byte bias, 64-byte name fields and 16-byte SystemTime
-	/// fields, for 172 bytes in all.
+	/// Offsets follow the native layout: a 4-byte signed bias, 64-byte name fields and 16-byte
+	/// SystemTime fields, for 172 bytes in all.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit)]
 	public struct TIME_ZONE_INFORMATION
 	{
 		[FieldOffset(0)]
-		public uint Bias;
+		public int Bias;
 
 		[FieldOffset(4)]
 		[CLSCompliant(false)]
@@ -29,7 +29,7 @@ namespace VALRADOR.Windows
 		public SystemTime StandardDate;
 
 		[FieldOffset(84)]
-		public uint StandardBias;
+		public int StandardBias;
 
 		[FieldOffset(88)]
 		[CLSCompliant(false)]
@@ -39,7 +39,7 @@ namespace VALRADOR.Windows
 		public SystemTime DaylightDate;
 
 		[FieldOffset(168)]
-		public uint DaylightBias;
+		public int DaylightBias;
 	}
 
 	/// <summary>

@@ -137,18 +137,24 @@ namespace VALRADOR.Windows
 			while (running)
 			{
 				// A false return ends the loop, as happens once Dispose releases and disposes the
-				// semaphore.
-				if (!semTasks.Down())
-					break;		// something went wrong; maybe disposed?
+				// semaphore; so does a semaphore that Dispose closed just before this Down.
+				try
+				{
+					if (!semTasks.Down())
+						break;		// something went wrong; maybe disposed?
+				}
+				catch (ObjectDisposedException)
+				{
+					break;
+				}
 
 				ThreadPoolWorkItem<T> item = null;
 
 				lock (internalLock)
 				{
-					// This check runs before dequeuing, so a thread woken to shrink the pool
-					// leaves without taking an item. Any item enqueued with that wake-up stays
-					// queued without its own signal.
-					if (threads.Count > maxThreads)			// remove session that made us over number
+					// A thread woken to shrink the pool leaves only when no item is queued, so an
+					// item enqueued with that wake-up is still taken; the thread leaves after it.
+					if (threads.Count > maxThreads && callbacks.Count == 0)			// remove session that made us over number
 					{
 						threads.Remove(Thread.CurrentThread);
 						break;

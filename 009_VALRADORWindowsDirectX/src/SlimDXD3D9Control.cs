@@ -80,10 +80,20 @@ namespace VALRADOR.Windows.DirectX
                     aaLevel = value;
                 else
                 {
-                    // A level above the supported maximum is accepted here. It is only rejected
-                    // when EffectiveAntiAliasingLevel is read during the reset, and that exception
-                    // is not caught by ReInitD3DDevice.
+                    // A level above the supported maximum is refused here, through
+                    // EffectiveAntiAliasingLevel, and the old level kept, before the device is
+                    // reset with it.
+                    int oldLevel = aaLevel;
                     aaLevel = value;
+                    try
+                    {
+                        _ = EffectiveAntiAliasingLevel;
+                    }
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        aaLevel = oldLevel;
+                        throw;
+                    }
                     ReInitD3DDevice();
                 }
             }
@@ -714,11 +724,11 @@ namespace VALRADOR.Windows.DirectX
             if (IsDisposed)
                 return;
 
-            // Setting the event wakes a sleeping loop early; doRender then makes it draw a frame
+            // doRender, set before the event wakes a sleeping loop early, makes it draw a frame
             // even when not animating.
-            renderWaitEvent.Set();
-
             doRender = true;
+
+            renderWaitEvent.Set();
         }
 
         /// <summary>
@@ -894,11 +904,12 @@ namespace VALRADOR.Windows.DirectX
         /// <returns></returns>
         protected SlimDX.Direct3D9.Font CreateSlimDXFontFromFormsFont(System.Drawing.Font font, FontQuality quality)
         {
-            // Requires an existing device. (int) truncates the point size, so 8.25 pt becomes 8.
+            // Requires an existing device. A width of 0 keeps the typeface's own proportions at
+            // the font's height.
             return new SlimDX.Direct3D9.Font(
                 d3dDevice,
                 font.Height,
-                (int) font.SizeInPoints,
+                0,
                 (font.Bold) ? FontWeight.Bold : FontWeight.Normal,
                 0,
                 font.Italic,

@@ -46,6 +46,18 @@ namespace ZenroTo.Tests {
                 Assert.True(double.IsNaN(plot.PeakYOverRange(150, 170, out location)));
                 Assert.True(double.IsNaN(location));
             }
+
+            // Without Y0 and YResolution a byte stands for its own value; a new y scale redraws the trace.
+            var plain = new TracePlot { DataBuffer = data };
+            Assert.Equal(90, plain.ComputeY(3));
+            plain.ComputePointsNeeded = false;
+            plain.Y0 = -100;
+            Assert.True(plain.ComputePointsNeeded);
+            var plainPooled = new DisposableBufferTracePlot { DataBuffer = buffer, NumPointsInBuffer = data.Length };
+            Assert.Equal(90, plainPooled.ComputeY(3));
+            plainPooled.ComputePointsNeeded = false;
+            plainPooled.YResolution = 0.5;
+            Assert.True(plainPooled.ComputePointsNeeded);
         }
 
         [Fact]

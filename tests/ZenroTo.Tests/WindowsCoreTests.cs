@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using VALRADOR.Windows;
+using VALRADOR.Windows.Markup;
 using Xunit;
 
 namespace ZenroTo.Tests {
@@ -74,6 +76,12 @@ namespace ZenroTo.Tests {
             Assert.False(a.CanUnion(apart));
             Assert.Null(a.Union(apart));
             Assert.Equal(5UL, new ULongRange(11, 15).Union(a).Min);
+        }
+
+        [Fact]
+        public void CreateTypeMakesAnInstanceOfTheType() {
+            Assert.IsType<List<int>>(new CreateTypeExtension { Type = typeof(List<int>) }.ProvideValue(null));
+            Assert.IsType<Version>(new CreateTypeExtension { TypeName = "System.Version" }.ProvideValue(null));
         }
     }
 }

@@ -556,7 +556,7 @@ namespace VALRADOR.Windows.DirectX.Graph
 		}
 		public double ConvertToYAxisFromControlBounds(float yVal)
 		{
-			return (double)ySpan.Start + (double)ySpan.Width * ((yVal - GraphBounds.Top) / GraphBounds.Height);
+			return (double)ySpan.Start + (double)ySpan.Width * ((GraphBounds.Bottom - yVal) / GraphBounds.Height);
 		}
 		public double ConvertFromYAxisToControlBounds(float yVal)
 		{

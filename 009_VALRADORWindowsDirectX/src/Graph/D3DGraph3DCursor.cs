@@ -77,8 +77,8 @@ namespace VALRADOR.Windows.DirectX.Graph
                 if (verticesArrowShaft == null)
                 {
                     // The shaft takes the height that is left after the head. It is clamped to 0
-                    // when Height is less than Width, so the scale never mirrors the mesh.
-                    float length = (float)(arrowFmt.Height - arrowFmt.Width);
+                    // when Height is less than the head, so the scale never mirrors the mesh.
+                    float length = (float)(arrowFmt.Height - 0.75 * arrowFmt.Width);
                     if (length < 0)
                         length = 0;
                     arrowShaftModel.ResetTransform();

@@ -178,10 +178,11 @@ namespace VALRADOR.Windows.DirectX.Graph
 
 			set
 			{
-				// Y scaling is applied through yTable, so the table is rebuilt at once rather than
-				// flagging a point recompute.
+				// Y scaling is applied through yTable, so the table is rebuilt at once and the
+				// points are recomputed from it.
 				yResolution = value;
 				ComputeYTable();
+				computePointsNeeded = true;
 			}
 		}
 
@@ -195,6 +196,7 @@ namespace VALRADOR.Windows.DirectX.Graph
 			{
 				y0 = value;
 				ComputeYTable();
+				computePointsNeeded = true;
 			}
 		}
 
@@ -269,9 +271,10 @@ namespace VALRADOR.Windows.DirectX.Graph
 			dataBuffer = null;
 			numPointsInBuffer = 0;
 			color = Color.Blue;
-			// One entry per byte value; ComputeYTable must run after y0 or yResolution change to
-			// keep it current.
+			// One entry per byte value; ComputeYTable runs here and after y0 or yResolution change
+			// to keep it current.
 			yTable = new float[256];
+			ComputeYTable();
 			vertices = new PositionColorVertex[NUM_VERTICES];
 		}
 

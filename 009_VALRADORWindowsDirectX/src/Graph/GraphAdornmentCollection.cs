@@ -5,7 +5,8 @@ namespace VALRADOR.Windows.DirectX.Graph
 {
     /// <summary>
     /// An adornment can belong to only one graph. The collection sets Graph on items as they are
-    /// added and clears it as they are removed, keeping the graph's own list in step.
+    /// added or set and clears it as they are removed or replaced, keeping the graph's own list in
+    /// step.
     /// </summary>
     public class GraphAdornmentCollection : Collection<GraphAdornment>
     {
@@ -28,6 +29,22 @@ namespace VALRADOR.Windows.DirectX.Graph
                 throw new ArgumentException("Adornment already belongs to a graph");
             }
             base.InsertItem(index, item);
+            item.Graph = graph;
+            graph.AddAdornment(item);
+        }
+
+        protected override void SetItem(int index, GraphAdornment item)
+        {
+            // A replaced slot detaches its old item and attaches the new one, with the same
+            // check as an insert.
+            if (item.Graph != null)
+            {
+                throw new ArgumentException("Adornment already belongs to a graph");
+            }
+            GraphAdornment old = this[index];
+            base.SetItem(index, item);
+            graph.RemoveAdornment(old);
+            old.Graph = null;
             item.Graph = graph;
             graph.AddAdornment(item);
         }

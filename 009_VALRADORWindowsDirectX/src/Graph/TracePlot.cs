@@ -99,13 +99,14 @@ namespace VALRADOR.Windows.DirectX.Graph
             }
             } }          //units at sample 0
         /// <summary>
-        /// Unlike the other setters, this one does not set computePointsNeeded, so the y table
-        /// changes but the vertices are kept until another change requests a recompute.
+        /// Like the other setters, this rebuilds what the vertices are made from, the y table, and
+        /// requests a recompute.
         /// </summary>
         public double YResolution { get { return yResolution; } 
             set {
                 yResolution = value;
                 ComputeYTable();
+                computePointsNeeded = true;
             } }  //units per int8
         public double Y0 {
             get { return y0; }
@@ -113,6 +114,7 @@ namespace VALRADOR.Windows.DirectX.Graph
             {
                 y0 = value;
                 ComputeYTable();
+                computePointsNeeded = true;
             }
         }
         public float Z { get { return z; } 
@@ -155,6 +157,7 @@ namespace VALRADOR.Windows.DirectX.Graph
             color = Color.Blue;
 
             yTable = new float[256];
+            ComputeYTable();
             vertices = new PositionColorVertex[NUM_VERTICES];
         }
 

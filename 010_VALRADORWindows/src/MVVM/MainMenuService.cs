@@ -29,12 +29,13 @@ namespace VALRADOR.Windows.MVVM
 
         private void RegisterMenu(System.Collections.IEnumerator tokenEnumerator, MenuItemNodeCollection current, MenuItemNode item)
         {
-            // Segments are used up, so the item is appended at this level. Duplicates are not
-            // checked.
+            // Segments are used up, so the item is appended at this level, unless it is already
+            // registered there.
             if(!tokenEnumerator.MoveNext())
             {
                 //Add item to the current level
-                current.Add(item);
+                if (!current.Contains(item))
+                    current.Add(item);
                 return;
             }
 

@@ -31,8 +31,8 @@ namespace VALRADOR.Windows.Markup
 				if (this.Type == null)
 					throw new InvalidOperationException("Bad type name");
 			}
-			// The Type object itself is returned. No instance is constructed here.
-			return this.Type;
+			// A new instance of the type is returned, made by its public parameterless constructor.
+			return Activator.CreateInstance(this.Type);
 		}
 	}
 }
