@@ -95,13 +95,7 @@ namespace ZenroTo.Tests {
         /// <summary>Makes the calls of start from this context, as the program makes them from its dispatcher.</summary>
         public static HeldContext Start(Action start) {
             var context = new HeldContext();
-            SynchronizationContext previous = Current;
-            SetSynchronizationContext(context);
-            try {
-                start();
-            } finally {
-                SetSynchronizationContext(previous);
-            }
+            context.Within(start);
             return context;
         }
 
@@ -122,14 +116,18 @@ namespace ZenroTo.Tests {
             if (!posted.TryTake(out Action next, timeoutMilliseconds)) {
                 return false;
             }
+            Within(next);
+            return true;
+        }
+
+        private void Within(Action action) {
             SynchronizationContext previous = Current;
             SetSynchronizationContext(this);
             try {
-                next();
+                action();
             } finally {
                 SetSynchronizationContext(previous);
             }
-            return true;
         }
     }
 }
