@@ -12,7 +12,7 @@ namespace VALRADOR.IO {
     public class TcpLogger : ILogger {
         private Queue<string> messages;
         private bool running;
-        private AutoResetEvent mut;
+        private AutoResetEvent messageQueued;
         private TcpClient client;
         private StreamWriter writer;
         private Stream stream;
@@ -28,7 +28,7 @@ namespace VALRADOR.IO {
             // started.
             this.client = new TcpClient(host, port);
             this.messages = new Queue<string>();
-            this.mut = new AutoResetEvent(false);
+            this.messageQueued = new AutoResetEvent(false);
             this.running = true;
             this.stream = this.client.GetStream();
             this.writer = new StreamWriter(this.stream);
@@ -45,14 +45,14 @@ namespace VALRADOR.IO {
             // message queued before the signal.
             lock (this.messages) {
                 messages.Enqueue(msg);
-                mut.Set();
+                messageQueued.Set();
             }
         }
 
         private void runLoggerThread() {
             DateTime last = DateTime.MinValue;
             while (running) {
-                mut.WaitOne();
+                messageQueued.WaitOne();
                 DateTime date;
 
                 lock (this.messages) {
@@ -78,8 +78,8 @@ namespace VALRADOR.IO {
             // discarded unsent.
             this.messages.Clear();
             this.messages = null;
-            this.mut.Close();
-            this.mut = null;
+            this.messageQueued.Close();
+            this.messageQueued = null;
             try { this.writer.Dispose(); } catch (Exception) { }
             try { this.stream.Close(); } catch (Exception) { }
             try { this.client.Close(); } catch (Exception) { }
@@ -93,7 +93,7 @@ namespace VALRADOR.IO {
             // thread so it can leave its wait.
             if (this.running) {
                 this.running = false;
-                this.mut.Set();
+                this.messageQueued.Set();
             }
         }
     }

@@ -11,7 +11,7 @@ namespace VALRADOR.IO {
     public class TextLogger : ILogger {
         private Queue<string> messages;
         private bool running;
-        private AutoResetEvent mut;
+        private AutoResetEvent messageQueued;
         private string fileName;
 
         public bool Disposed {
@@ -22,7 +22,7 @@ namespace VALRADOR.IO {
 
         public TextLogger(string fileName) {
             this.messages = new Queue<string>();
-            this.mut = new AutoResetEvent(false);
+            this.messageQueued = new AutoResetEvent(false);
             this.running = true;
             this.fileName = fileName;
             // Overwrites any existing file, so each new logger starts the log afresh.
@@ -38,24 +38,22 @@ namespace VALRADOR.IO {
                 return;
             lock (this.messages) {
                 messages.Enqueue(msg);
-                mut.Set();
+                messageQueued.Set();
             }
         }
 
         private void runLoggerThread() {
             DateTime last = DateTime.MinValue;
             while (running) {
-                mut.WaitOne();
+                messageQueued.WaitOne();
                 DateTime date;
-                StreamWriter writer;
 
                 lock (this.messages) {
                     if (messages.Count > 0) {
                         try {
                             // Opening the file for each batch only while writing leaves it closed
                             // between batches.
-                            using (var writer2 = new StreamWriter(fileName, true)) {
-                                writer = writer2;
+                            using (var writer = new StreamWriter(fileName, true)) {
                                 while (this.messages.Count > 0) {
                                     // Writes a date line before the first message and whenever the
                                     // day changes, e.g. a batch written just after midnight starts
@@ -76,14 +74,14 @@ namespace VALRADOR.IO {
             // Messages still queued when Dispose stops the loop are discarded and never written.
             this.messages.Clear();
             this.messages = null;
-            this.mut.Close();
-            this.mut = null;
+            this.messageQueued.Close();
+            this.messageQueued = null;
         }
 
         public void Dispose() {
             if (this.running) {
                 this.running = false;
-                this.mut.Set();
+                this.messageQueued.Set();
             }
         }
 
