@@ -117,7 +117,7 @@ namespace ActiproSoftware.Windows.Prism.Regions {
 		/// <param name="view">The view to add to the collection of views in the region.</param>
 		/// <returns>The <see cref="IRegionManager"/> that created this new view.</returns>
 		public IRegionManager Add(object view) {
-			return this.Add(view, (string)null, false);
+			return this.Add(view, null, false);
 		}
 
 		/// <summary>

@@ -151,8 +151,8 @@ namespace ActiproSoftware.Windows.Prism.Regions {
 		private void NotifyCollectionChanged(NotifyCollectionChangedEventArgs e) {
 			// The local copy keeps a handler removed between the check and the call from causing a
 			// null invocation.
-			NotifyCollectionChangedEventHandler eHandler = this.CollectionChanged;
-			if (eHandler != null) eHandler(this, e);
+			NotifyCollectionChangedEventHandler handler = this.CollectionChanged;
+			if (handler != null) handler(this, e);
 		}
 		#endregion
 
