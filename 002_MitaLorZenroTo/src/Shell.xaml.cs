@@ -65,9 +65,9 @@ namespace MitaLor.ZenroTo
 			ItemCollection items = contextMenu.Items;
 			foreach (object item in items)
 			{
-				MenuItem test = item as MenuItem;
-				if (test == null) continue;
-				String header = test.Header as String;
+				MenuItem menuItem = item as MenuItem;
+				if (menuItem == null) continue;
+				String header = menuItem.Header as String;
 				if (header == "Dock" || header == "Float")
 				{
 					itemsToRemove.Add(item);
@@ -163,8 +163,8 @@ namespace MitaLor.ZenroTo
 				return HitTestResultBehavior.Stop;
 			}
 
-			var menuStrip = GetVisualParent<ToolBar>(o);
-			if (menuStrip != null)
+			var toolBar = GetVisualParent<ToolBar>(o);
+			if (toolBar != null)
 			{
 				_mainMenuOrToolBarClicked = true;
 				return HitTestResultBehavior.Stop;
