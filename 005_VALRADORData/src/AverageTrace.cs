@@ -1,8 +1,3 @@
-#region Namespace using
-
-
-#endregion
-
 namespace VALRADOR.Data
 {
     /// <summary>

@@ -18,7 +18,7 @@ namespace VALRADOR.Data
         /// </summary>
         private DateTime lastModified = DateTime.UtcNow;
 
-        private DateTime? lastTimeStamp;
+        private DateTime? lastTimeSeen;
 
         private int? numTimesSeen;
 
@@ -122,13 +122,13 @@ namespace VALRADOR.Data
         {
             get
             {
-                return lastTimeStamp;
+                return lastTimeSeen;
             }
             set
             {
-                if (lastTimeStamp == value)
+                if (lastTimeSeen == value)
                     return;
-                lastTimeStamp = value;
+                lastTimeSeen = value;
                 OnPropertyChanged("LastTimeSeen");
             }
         }

@@ -76,7 +76,7 @@ namespace VALRADOR.Data.IO.OSCORII {
         /// <param name="sr">The text reader to stream the file from.</param>
         /// <returns>The list of devices that have been sent over to the device.</returns>
         private static List<Signal> LoadV110(TextReader sr) {
-            var StrData = new List<Signal>();
+            var signals = new List<Signal>();
 
             string s;
             while ((s = sr.ReadLine()) != null) {
@@ -127,17 +127,17 @@ namespace VALRADOR.Data.IO.OSCORII {
                     continue;
                 }
 
-                StrData.Add(signal);
+                signals.Add(signal);
             }
 
-            return StrData;
+            return signals;
         }
 
         /// <summary>Loads the signal list from the defined path.</summary>
         /// <param name="sr">The text reader to stream the file from.</param>
         /// <returns>The list of devices that have been sent over to the device.</returns>
         private static IEnumerable<Signal> LoadV100(TextReader sr) {
-            var StrData = new List<Signal>();
+            var signals = new List<Signal>();
 
             string s;
             while ((s = sr.ReadLine()) != null) {
@@ -175,10 +175,10 @@ namespace VALRADOR.Data.IO.OSCORII {
                     continue;
                 }
 
-                StrData.Add(signal);
+                signals.Add(signal);
             }
 
-            return StrData;
+            return signals;
         }
 
         /// <summary>
