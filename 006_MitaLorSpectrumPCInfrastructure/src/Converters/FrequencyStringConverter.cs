@@ -75,21 +75,21 @@ namespace MitaLor.SpectrumPC.Infrastructure.Converters
         public static string ConvertRangeWithSimplePrecision(double startFreq, double stopFreq)
         {
             string unitsStart, unitsEnd;
-            double displayValueStar;
+            double displayValueStart;
             double displayValueEnd;
             int sigroupStart;
             int sigroupEnd;
 
-            ConvertPreprocess(startFreq, out sigroupStart, out displayValueStar, out unitsStart);
+            ConvertPreprocess(startFreq, out sigroupStart, out displayValueStart, out unitsStart);
             ConvertPreprocess(stopFreq, out sigroupEnd, out displayValueEnd, out unitsEnd);
             string startStr;
             if (unitsStart == unitsEnd)
             {
-                startStr = string.Format("{0:0.0000}", displayValueStar);   
+                startStr = string.Format("{0:0.0000}", displayValueStart);   
             }
             else
             {
-                startStr = string.Format("{0:0.0000} {1}", displayValueStar, unitsStart);
+                startStr = string.Format("{0:0.0000} {1}", displayValueStart, unitsStart);
             }
             var endStr = string.Format("{0:0.0000} {1}", displayValueEnd, unitsEnd);
             return string.Format("{0} - {1}", startStr, endStr);

@@ -101,7 +101,7 @@ namespace MitaLor.SpectrumPC.Infrastructure.Services
 				// The leading underscore makes the number an access key, e.g. the third entry
 				// reads "_3: data.bin" and responds to 3.
 				string text = string.Format("_{0}: {1}", index + 1, Path.GetFileName(filename));
-				var menuItem = new MostRecentlyUsedMenuItemNode("_File",filename) { Text = text, ImageSource = null, Command = openFileCommand, SortIndex = index };
+				var menuItem = new MostRecentlyUsedMenuItemNode(DefaultTopLevelMenuNames.File,filename) { Text = text, ImageSource = null, Command = openFileCommand, SortIndex = index };
 				recentFilesMenu.Children.Add(menuItem);
 				index++;
 			}
