@@ -180,11 +180,11 @@ namespace MitaLor.SpectrumPC.Menu.MainMenu
     static void ExitApplication()
     {
       IEventAggregator eventAggregator = (IEventAggregator)ServiceLocator.Current.GetService(typeof(IEventAggregator));
-      ApplicationExitEventArgs fo = new ApplicationExitEventArgs();
+      ApplicationExitEventArgs exitArgs = new ApplicationExitEventArgs();
       // Any subscriber can stop the shutdown by setting Cancel on the shared args.
-      eventAggregator.GetEvent<ApplicationExitEvent>().Publish(fo);
+      eventAggregator.GetEvent<ApplicationExitEvent>().Publish(exitArgs);
 
-      if (!fo.Cancel)
+      if (!exitArgs.Cancel)
         Application.Current.Shutdown();
     }
   }

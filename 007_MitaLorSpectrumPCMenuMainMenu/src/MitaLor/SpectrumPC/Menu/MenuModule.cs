@@ -8,6 +8,7 @@ using Unity.Lifetime;
 
 using VALRADOR.Windows.MVVM;
 
+using MitaLor.SpectrumPC.Infrastructure;
 using MitaLor.SpectrumPC.Infrastructure.Interfaces;
 using MitaLor.SpectrumPC.Menu.MainMenu;
 
@@ -47,12 +48,12 @@ namespace MitaLor.SpectrumPC.Menu
       // get the menus defined in the menu resource dictionary
       MenuItemNode fileMenu = (MenuItemNode)Application.Current.Resources["FileMenu"];
       MenuItemNode toolMenu = (MenuItemNode)Application.Current.Resources["ToolMenu"];
-      MenuItemNode viewMenu = (MenuItemNode)Application.Current.Resources["WindowMenu"];
+      MenuItemNode windowMenu = (MenuItemNode)Application.Current.Resources["WindowMenu"];
       MenuItemNode helpMenu = (MenuItemNode)Application.Current.Resources["HelpMenu"];
 
       mainMenu.AddTopLevelMenu(fileMenu);
       mainMenu.AddTopLevelMenu(toolMenu);
-      mainMenu.AddTopLevelMenu(viewMenu);
+      mainMenu.AddTopLevelMenu(windowMenu);
       mainMenu.AddTopLevelMenu(helpMenu);
 
 
@@ -60,7 +61,7 @@ namespace MitaLor.SpectrumPC.Menu
       MainMenuNode menu = mainMenu.GetMenuRoot();
 
       // The Regions indexer throws if the shell defines no region named MenuRegion.
-      regionManager.Regions["MenuRegion"].Add(menu);
+      regionManager.Regions[RegionNames.MenuRegion].Add(menu);
     }
   }
 }
