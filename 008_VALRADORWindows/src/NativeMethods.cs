@@ -153,7 +153,7 @@ namespace VALRADOR.Windows
 		[StructLayout(LayoutKind.Sequential)]
 		public struct FILETIME
 		{
-			public uint dwLowDateUinTime;
+			public uint dwLowDateTime;
 			public uint dwHighDateTime;
 		}
 		/// <summary>
