@@ -53,7 +53,7 @@ namespace VALRADOR.Windows.DirectX
                     // The message reports a device capability bit, and the BMP failure is kept as
                     // the inner exception.
                     throw new NotSupportedException("Supports accelerated copy to system mem: " +
-                        (((int)surface.Device.Capabilities.Caps3 & 512) > 0).ToString(),
+                        ((surface.Device.Capabilities.Caps3 & Caps3.CopyToSystemMemory) != 0).ToString(),
                         ex);
                 }
             }

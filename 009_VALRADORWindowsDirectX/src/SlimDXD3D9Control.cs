@@ -141,12 +141,12 @@ namespace VALRADOR.Windows.DirectX
                     return -1;
                 
                 int quals;
-                // The multisample check uses adapter 0 and its current display-mode format in
-                // windowed mode. This matches how the device is created, so the count applies to
+                // The multisample check uses the default adapter and its current display-mode format
+                // in windowed mode. This matches how the device is created, so the count applies to
                 // this control's back buffer.
-                DisplayMode mode = d3d.GetAdapterDisplayMode(0);
+                DisplayMode mode = d3d.GetAdapterDisplayMode(D3D9Constants.D3DADAPTER_DEFAULT);
                 d3d.CheckDeviceMultisampleType(
-                    0,
+                    D3D9Constants.D3DADAPTER_DEFAULT,
                     DeviceType.Hardware,
                     mode.Format,
                     true,
@@ -387,7 +387,7 @@ namespace VALRADOR.Windows.DirectX
                 // Direct3D serialize calls on the device.
                 d3dDevice = new Device(
                     d3d,
-                    0,
+                    D3D9Constants.D3DADAPTER_DEFAULT,
                     DeviceType.Hardware,
                     this.Handle,
                     CreateFlags.FpuPreserve | CreateFlags.Multithreaded | CreateFlags.HardwareVertexProcessing,
@@ -399,7 +399,7 @@ namespace VALRADOR.Windows.DirectX
                 // second attempt is not caught and propagates to the caller.
                 d3dDevice = new Device(
                    d3d,
-                   0,
+                   D3D9Constants.D3DADAPTER_DEFAULT,
                    DeviceType.Hardware,
                    this.Handle,
                    CreateFlags.FpuPreserve | CreateFlags.Multithreaded | CreateFlags.SoftwareVertexProcessing,

@@ -764,26 +764,25 @@ namespace VALRADOR.Windows.DirectX.Graph
 		{
 			PositionColorVertex[] quad = new PositionColorVertex[NUM_CLIP_RECTANGLE_VERTICES];
 			
-			// The names do not match the axes: leftOffset is the top margin as a fraction of the
-			// 2-unit clip height, and topOffset is the left margin as a fraction of the clip
-			// width. Example: GraphBounds.Y 20 in a 200-high control gives 0.2.
-			float leftOffset = (float)(GraphBounds.Y * 2) / (float)Bounds.Height;
-			float topOffset = (float)(GraphBounds.X * 2) / (float)Bounds.Width;
+			// Each margin as a fraction of the 2-unit clip extent. Example: GraphBounds.Y 20 in a
+			// 200-high control gives a topOffset of 0.2.
+			float topOffset = (float)(GraphBounds.Y * 2) / (float)Bounds.Height;
+			float leftOffset = (float)(GraphBounds.X * 2) / (float)Bounds.Width;
 			float rightOffset = (float)(Bounds.Width - GraphBounds.X - GraphBounds.Width) * 2f / (float)Bounds.Width;
 			float bottomOffset = (float)(Bounds.Height - GraphBounds.Y - GraphBounds.Height) * 2f / (float)Bounds.Height;
 
 			// Set up quad
 			quad[0] = quad[3] = new PositionColorVertex { x = -1 - 1f / (float)Bounds.Width, y = 1, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[1] = new PositionColorVertex { x = 1, y = 1, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
-			quad[2] = quad[4] = quad[19] = new PositionColorVertex { x = 1, y = 1 - leftOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
-			quad[5] = quad[6] = quad[9] = new PositionColorVertex { x = -1 - 1f / (float)Bounds.Width, y = 1 - leftOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
-			quad[7] = new PositionColorVertex { x = -1 + topOffset, y = 1 - leftOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
-			quad[8] = quad[10] = new PositionColorVertex { x = -1 + topOffset, y = -1 + bottomOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
+			quad[2] = quad[4] = quad[19] = new PositionColorVertex { x = 1, y = 1 - topOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
+			quad[5] = quad[6] = quad[9] = new PositionColorVertex { x = -1 - 1f / (float)Bounds.Width, y = 1 - topOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
+			quad[7] = new PositionColorVertex { x = -1 + leftOffset, y = 1 - topOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
+			quad[8] = quad[10] = new PositionColorVertex { x = -1 + leftOffset, y = -1 + bottomOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[11] = quad[12] = quad[15] = new PositionColorVertex { x = -1 - 1f / (float)Bounds.Width, y = -1 + bottomOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[13] = quad[20] = quad[22] = new PositionColorVertex { x = 1, y = -1 + bottomOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[14] = quad[16] = new PositionColorVertex { x = 1, y = -1, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[17] = new PositionColorVertex { x = -1 - 1f / (float)Bounds.Width, y = -1, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
-			quad[18] = quad[21] = new PositionColorVertex { x = 1 - rightOffset, y = 1 - leftOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
+			quad[18] = quad[21] = new PositionColorVertex { x = 1 - rightOffset, y = 1 - topOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 			quad[23] = new PositionColorVertex { x = 1 - rightOffset, y = -1 + bottomOffset, z = SIDE_CLIPPING_PLANE, Color = (UInt32)BackColor.ToArgb() };
 
 			// Copy the quad to our vertex buffer

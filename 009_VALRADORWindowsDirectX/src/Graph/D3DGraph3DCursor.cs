@@ -11,8 +11,6 @@ namespace VALRADOR.Windows.DirectX.Graph
 {
     public class D3DGraph3DCursor: D3DGraphCursor
     {
-        //===============================type 2 part=========================
-
         protected VertexBuffer vbArrowHead;
         protected VertexBuffer vbArrowShaft;
         protected PositionNormalVertex[] verticesArrowHead;
@@ -118,7 +116,7 @@ namespace VALRADOR.Windows.DirectX.Graph
                 // Point mag units above the centroid along the face normal. Each corner's normal
                 // aims from the corner toward that point, so normals tilt away from the flat face
                 // normal and lighting looks smoother across the head.
-                tmp=Vector3.Multiply(tmp, (float)mag);
+                tmp=Vector3.Multiply(tmp, mag);
 
                 norm = Vector3.Add(nctr, tmp);
 
