@@ -44,7 +44,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
             Results = null;
         }
 
-        public event EventHandler ResultsChanged = (param0, param1) => { };
+        public event EventHandler ResultsChanged = (sender, args) => { };
 
         public AutoResetEvent AnalyzeData(List<Sample> data)
         {

@@ -227,7 +227,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
       {
         // A pulse still open when the range ends, even one partway through its debounce, is closed
         // at the last index of the range.
-        pulseInterval.Stop = (startIndex + count) - 1;;
+        pulseInterval.Stop = (startIndex + count) - 1;
         pulseIntervals.Add(pulseInterval);
       }
 
@@ -296,8 +296,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
 
       foreach(var i in intervals)
       {
-        var x = (double)i;
-        var diff = x - intervalMean;
+        var diff = i - intervalMean;
         sum += (diff*diff);
       }
 

@@ -2,6 +2,7 @@ using System.Linq;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using MitaLor.ZenroTo.PowerDetectorLog.Views;
+using MitaLor.SpectrumPC.Infrastructure;
 using MitaLor.SpectrumPC.Infrastructure.Events;
 using MitaLor.SpectrumPC.Infrastructure.Views;
 
@@ -19,7 +20,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Controllers
 
         void OnCloseAllOpenFilesEvent(object o)
         {
-            var region = regionManager.Regions["MainRegion"];
+            var region = regionManager.Regions[RegionNames.MainRegion];
             // ToArray snapshots the views so closing a document view, which may remove it from the
             // region, does not alter the collection being enumerated.
             foreach (var view in region.Views.ToArray())

@@ -7,6 +7,7 @@ using Microsoft.Practices.Prism.Regions;
 using Unity;
 using MitaLor.ZenroTo.PowerDetectorLog.Analysis;
 using MitaLor.ZenroTo.PowerDetectorLog.Views;
+using MitaLor.SpectrumPC.Infrastructure;
 using MitaLor.SpectrumPC.Infrastructure.Events;
 using IO = System.IO;
 using MitaLor.SpectrumPC.Infrastructure.Views;
@@ -38,7 +39,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Controllers
 
         private FftDataContainerView CreateNewFftDataView()
         {
-            var mainRegion = regionManager.Regions["MainRegion"];
+            var mainRegion = regionManager.Regions[RegionNames.MainRegion];
 
             var fftDataContainerView = container.Resolve<FftDataContainerView>();
 
@@ -98,7 +99,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Controllers
             }
             else // activate existing view
             {
-                var mainRegion = regionManager.Regions["MainRegion"];
+                var mainRegion = regionManager.Regions[RegionNames.MainRegion];
                 mainRegion.Activate(fftDataContainerView);
             }
         }

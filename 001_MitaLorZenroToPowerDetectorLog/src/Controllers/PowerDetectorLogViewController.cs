@@ -48,7 +48,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Controllers
                 LogContainerView existing = openViews.FirstOrDefault(x => string.Equals(((LogContainerViewModel)x.DataContext).OriginalLogFilename, file, StringComparison.OrdinalIgnoreCase));
                 if (existing != null)
                 {
-                    regionManager.Regions["MainRegion"].Activate(existing);
+                    regionManager.Regions[RegionNames.MainRegion].Activate(existing);
                     continue;
                 }
 
@@ -76,7 +76,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Controllers
 
         private void Show(string file, Log log)
         {
-            var mainRegion = regionManager.Regions["MainRegion"];
+            var mainRegion = regionManager.Regions[RegionNames.MainRegion];
             var viewModel = container.Resolve<LogContainerViewModel>();
             viewModel.Title = Path.GetFileNameWithoutExtension(file);
             viewModel.OriginalLogFilename = file;

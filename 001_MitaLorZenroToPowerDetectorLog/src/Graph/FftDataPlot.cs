@@ -336,7 +336,7 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
                         Color = rgbColor
                     };
 
-                pixelX += (double)pixelWidth;
+                pixelX += pixelWidth;
 			}
 
 			// With no columns this is -1, which NumLines clamps to 0.

@@ -390,19 +390,19 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Graph
 
 		} // GraphSamples
 
-		private void CreateVertexBuffer(int vertices)
+		private void CreateVertexBuffer(int numVertices)
 		{
 			try
 			{
 				// The size is recorded even if creation below throws, in which case vertexBuffer
 				// is left null.
-				vertexBufferSize = vertices;
+				vertexBufferSize = numVertices;
 
 				vertexBuffer = 
 					new VertexBuffer
 					(
 						device, 
-						Marshal.SizeOf(typeof (PositionColorVertex))*vertices, 
+						Marshal.SizeOf(typeof (PositionColorVertex))*numVertices, 
 						Usage.WriteOnly,
 						VertexFormat,
 						Pool.Default

@@ -227,11 +227,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
 		/// </summary>
 		private void OnSpanChanged(object sender, EventArgs args)
 		{
-			((ZoomInCommand as DelegateCommand)).RaiseCanExecuteChanged();
-			((ZoomOutCommand as DelegateCommand)).RaiseCanExecuteChanged();
-			((StepLeftCommand as DelegateCommand)).RaiseCanExecuteChanged();
-			((StepRightCommand as DelegateCommand)).RaiseCanExecuteChanged();
-			((FitAllCommand as DelegateCommand)).RaiseCanExecuteChanged();
+			(ZoomInCommand as DelegateCommand).RaiseCanExecuteChanged();
+			(ZoomOutCommand as DelegateCommand).RaiseCanExecuteChanged();
+			(StepLeftCommand as DelegateCommand).RaiseCanExecuteChanged();
+			(StepRightCommand as DelegateCommand).RaiseCanExecuteChanged();
+			(FitAllCommand as DelegateCommand).RaiseCanExecuteChanged();
 			SpanChanged(this, EventArgs.Empty);
 		}
 

@@ -488,14 +488,14 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.ViewModels
             {
                 // The returned handle is signalled when the analysis finishes. The using block
                 // disposes it on every exit path, including cancellation.
-                using (var mre = fftAnalysis.AnalyzeData(samples)) // we get a reset event back, that we can use to wait on the analysis
+                using (var doneEvent = fftAnalysis.AnalyzeData(samples)) // we get a reset event back, that we can use to wait on the analysis
                 {
                     while (true)
                     {
-                        // the FFT analysis is occurring in a separate thread. mre.WaitOne will return when the 
+                        // the FFT analysis is occurring in a separate thread. doneEvent.WaitOne will return when the 
                         // AnalyzeData function has finished.
                         // While it's not finished, we pop back from WaitOne and check if cancellation was pending.
-                        bool analysisFinished = mre.WaitOne(50);
+                        bool analysisFinished = doneEvent.WaitOne(50);
                         try
                         {
                             if (analysisFinished)

@@ -244,11 +244,11 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Views
             this.Dispose(false);
         }
 
-        private void Dispose(bool p)
+        private void Dispose(bool disposing)
         {
             // The finalizer passes false, so nothing is torn down there. All cleanup happens only
             // through Dispose().
-            if (p)
+            if (disposing)
             {
                 this.DxSurface.RemovePlot(this.plot);
                 this.DxSurface.ClearPlots();
