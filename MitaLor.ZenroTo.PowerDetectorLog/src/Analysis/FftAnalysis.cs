@@ -110,14 +110,10 @@ namespace MitaLor.ZenroTo.PowerDetectorLog.Analysis
 
                     Fourier.Forward(samples);
 
-                    var skipx = samples.Skip(1);
                     // The DC bin and the upper half are dropped; for 1024 samples this keeps bins
-                    // 1 to 510.
-                    var takex = skipx.Take(samples.Length/2 - 2);
-                    // A zero magnitude gives negative infinity here, which propagates through the
-                    // minimum subtraction.
-                    var r = takex.Select(x => Math.Log10(x.MagnitudeSquared())*10.0);
-                    var binsRaw = r.ToArray();
+                    // 1 to 510. A zero magnitude gives negative infinity here, which propagates
+                    // through the minimum subtraction.
+                    var binsRaw = samples.Skip(1).Take(samples.Length/2 - 2).Select(x => Math.Log10(x.MagnitudeSquared())*10.0).ToArray();
 
                     var numTicks = data[data.Count - 1].UtcTimeStamp.ToUnixTimeTicks() - data[0].UtcTimeStamp.ToUnixTimeTicks();
                     // Ticks are converted to seconds; with identical first and last timestamps
